@@ -1,0 +1,28 @@
+using System;
+
+/// <summary>
+/// Grants the early-finish achievement when the game is cleared by day 20.
+/// </summary>
+public class CommandCheckEarlyFinish : AdventureCommand
+{
+    public CommandCheckEarlyFinish()
+    {
+
+    }
+
+    public override void DoCommand(Action onEnded)
+    {
+        if(SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime.Day <= 20)
+        {
+            // The step only ends when SetAchievement returns true; on false the scene waits here.
+            if(AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_EARLYFINISH))
+            {
+                onEnded.Invoke();
+            }
+        }
+        else
+        {
+            onEnded.Invoke();
+        }
+    }
+}

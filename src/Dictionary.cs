@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Holds localized text sheets; each sheet maps a key to the string for the current language.
+/// </summary>
+public class Dictionary : ScriptableObject
+{
+    public List<Sheet> sheets = new List<Sheet>();
+    
+    [System.Serializable]
+    public class Sheet
+    {
+        public string name = string.Empty;
+        public List<Param> list = new List<Param>();
+        public System.Collections.Generic.Dictionary<string,string> Dictionary = new System.Collections.Generic.Dictionary<string,string>();
+        
+        /// <summary>
+        /// Builds the lookup on first use, so the language in effect at that moment is baked in for
+        /// good; a later language change keeps the old strings.
+        /// </summary>
+        public bool ContainsKey(string key)
+        {
+            if(Dictionary.Count == 0)
+            {
+                foreach(var param in list)
+                {
+                    var language = string.Empty;
+                    switch(LanguageInfo.Language.Type)
+                    {
+                        case LanguageType.Japanese: language = param.value1; break;
+                        case LanguageType.English: language = param.value2; break;
+                        case LanguageType.Chinese1: language = param.value3; break;
+                        case LanguageType.Chinese2: language = param.value4; break;
+                    }
+
+                    // Add throws if two rows share a key, leaving the lookup partly filled.
+                    Dictionary.Add(param.key,language);
+                }
+            }
+
+            return Dictionary.ContainsKey(key);
+        }
+        
+        /// <summary>
+        /// Shares the same lazy build as ContainsKey; whichever runs first fills the lookup.
+        /// </summary>
+        public string GetValue(string key)
+        {
+            if(Dictionary.Count == 0)
+            {
+                foreach(var param in list)
+                {
+                    var language = string.Empty;
+                    switch(LanguageInfo.Language.Type)
+                    {
+                        case LanguageType.Japanese: language = param.value1; break;
+                        case LanguageType.English: language = param.value2; break;
+                        case LanguageType.Chinese1: language = param.value3; break;
+                        case LanguageType.Chinese2: language = param.value4; break;
+                    }
+
+                    Dictionary.Add(param.key,language);
+                }
+            }
+            // A missing key yields the literal text "NULL" rather than an exception, so gaps show
+            // up on screen.
+            if(!Dictionary.ContainsKey(key)) {return "NULL";}
+
+
+
+            return Dictionary[key];
+        }
+        
+    }
+    
+    [System.Serializable]
+    public class Param
+    {
+        public string key;
+        public string value1;
+        public string value2;
+        public string value3;
+        public string value4;
+    }
+}

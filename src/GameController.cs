@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the player's data; Start and Update are empty, so this component only carries that
+/// reference.
+/// </summary>
+public class GameController : MonoBehaviour
+{
+	public PlayerData PlayerData;
+	
+	void Start ()
+	{
+		
+	}
+
+	void Update()
+	{
+		
+	}
+}
