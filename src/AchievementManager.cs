@@ -1,30 +1,6 @@
 using Steamworks;
 using UnityEngine;
 
-/// <summary>
-/// 実績Enum
-/// 呼ぶときはこれ（Achievement.ACH_PLAY_START）
-/// </summary>
-public enum Achievement
-{
-	// ゲームスタート
-	ACH_PLAY_START,
-	// ノーマルエンド
-	ACH_PLAY_NORMALEND,
-	// トゥルーエンド
-	ACH_PLAY_TRUEEND,
-    // 全種類のお菓子を作る
-    ACH_MAKE_ALLSWEETS,
-	// パラメータが全部MAX
-	ACH_PARAM_LEVELMAX,
-	// 全て(もう読んだ物の容量も含めて)のシナリオを読む
-	ACH_READ_SCENARIOALL,
-	// 全てのアイテムを購入する
-	ACH_BUY_ALLITEM,
-	// 2日目のお昼でゲームエンド（エンドのタイプを追加して）
-	ACH_PLAY_EARLYFINISH
-};
-
 public class AchievementManager : MonoBehaviour {
 
     /// <summary>

@@ -340,7 +340,7 @@ public class AdventureManager : SingletonMonoBehaviour<AdventureManager> {
                             // Each sweet is a separate bag entry, so an amount of 3 adds three
                             // SweetsData objects.
                             for (int j = 0; j < command.NumberList[i]; ++j) {
-                                data.AddBag(new SweetsData(param));
+                                data.AddBag(new SweetsData(param, 1));
                             }
                         }
                         break;

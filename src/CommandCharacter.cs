@@ -23,9 +23,9 @@ public class CommandCharacter : AdventureCommand
     public CommandCharacter(AdventureMasterData.Param param)
     {
         // Names are matched ignoring case; an empty cell gives NONE, but an unknown name throws.
-        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.NONE : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
-        this.Position = param.parameter2 == string.Empty ? AdventurePosition.NONE : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter2, true);
-        this.Reaction = param.parameter3 == string.Empty ?  CharacterReaction.NONE : (CharacterReaction)Enum.Parse(typeof(CharacterReaction), param.parameter3, true);
+        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
+        this.Position = param.parameter2 == string.Empty ? AdventurePosition.None : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter2, true);
+        this.Reaction = param.parameter3 == string.Empty ?  CharacterReaction.None : (CharacterReaction)Enum.Parse(typeof(CharacterReaction), param.parameter3, true);
         // Column four is the camera and five the creature, the reverse of the constructor's
         // argument order.
         int.TryParse(param.parameter4, out this.CameraNumber);

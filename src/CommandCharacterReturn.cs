@@ -14,7 +14,7 @@ public class CommandCharacterReturn : AdventureCommand
 
     public CommandCharacterReturn(AdventureMasterData.Param param)
     {
-        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.NONE : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
+        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
     }
 
     public override void DoCommand(Action onEnded)

@@ -21,7 +21,7 @@ public class CommandGetItem : AdventureCommand
 
     public CommandGetItem(AdventureMasterData.Param param)
     {
-        this.GetItemType = param.parameter1 == string.Empty ? GetItemType.NONE : (GetItemType)Enum.Parse(typeof(GetItemType), param.parameter1, true);
+        this.GetItemType = param.parameter1 == string.Empty ? GetItemType.None : (GetItemType)Enum.Parse(typeof(GetItemType), param.parameter1, true);
 
         int index = -1;
         int number = -1;

@@ -23,9 +23,9 @@ public class CommandOutRoom : AdventureCommand
     public CommandOutRoom(AdventureMasterData.Param param)
     {
         // Empty cells give NONE; unknown names throw.
-        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.NONE : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
-        this.DoorType = param.parameter2 == string.Empty ? DoorType.NONE : (DoorType)Enum.Parse(typeof(DoorType), param.parameter2, true);
-        this.Position = param.parameter3 == string.Empty ? AdventurePosition.NONE : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter3, true);
+        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
+        this.DoorType = param.parameter2 == string.Empty ? DoorType.None : (DoorType)Enum.Parse(typeof(DoorType), param.parameter2, true);
+        this.Position = param.parameter3 == string.Empty ? AdventurePosition.None : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter3, true);
         // Non-numeric cells leave the camera or creature id at 0.
         int.TryParse(param.parameter4, out this.CameraNumber);
         int.TryParse(param.parameter5, out this.CreatureId);

@@ -22,8 +22,8 @@ public class CommandReaction : AdventureCommand
 
     public CommandReaction(AdventureMasterData.Param param)
     {
-        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.NONE : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
-        this.Reaction = param.parameter2 == string.Empty ? CharacterReaction.NONE : (CharacterReaction)Enum.Parse(typeof(CharacterReaction), param.parameter2, true);
+        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
+        this.Reaction = param.parameter2 == string.Empty ? CharacterReaction.None : (CharacterReaction)Enum.Parse(typeof(CharacterReaction), param.parameter2, true);
         // A non-numeric id leaves CreatureId at 0.
         int.TryParse(param.parameter3, out this.CreatureId);
         // Blank means no wait; other text must be true or false or it throws.

@@ -21,8 +21,8 @@ public class CommandRotation : AdventureCommand
     public CommandRotation(AdventureMasterData.Param param)
     {
         // Empty cells give NONE; unknown names throw.
-        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.NONE : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
-        this.RotationAxis = param.parameter2 == string.Empty ? Axis.NONE : (Axis)Enum.Parse(typeof(Axis), param.parameter2, true);
+        this.Character = param.parameter1 == string.Empty ? AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
+        this.RotationAxis = param.parameter2 == string.Empty ? Axis.None : (Axis)Enum.Parse(typeof(Axis), param.parameter2, true);
         // Non-numeric value or wait text gives 0.
         float.TryParse(param.parameter3, out this.Value);
         float.TryParse(param.parameter4, out this.WaitTime);

@@ -23,7 +23,7 @@ public class CommandSetImage : AdventureCommand
     public CommandSetImage(AdventureMasterData.Param param)
     {
         // An empty cell gives NONE; an unknown name throws.
-        this.ImageType = param.parameter1 == string.Empty ? AdventureImage.NONE : (AdventureImage)Enum.Parse(typeof(AdventureImage), param.parameter1, true);
+        this.ImageType = param.parameter1 == string.Empty ? AdventureImage.None : (AdventureImage)Enum.Parse(typeof(AdventureImage), param.parameter1, true);
         // Non-numeric cells leave the number, position or wait at 0.
         int.TryParse(param.parameter2, out this.ImageNumber);
         float.TryParse(param.parameter3, out this.XPos);

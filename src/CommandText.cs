@@ -36,9 +36,9 @@ public class CommandText : AdventureCommand
     {
         // Column one is the character and two the position; empty cells give NONE and unknown
         // names throw.
-        this.Character = param.parameter1 == string.Empty ?  AdventureCharacter.NONE : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
-        this.Position = param.parameter2 == string.Empty ?  AdventurePosition.NONE : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter2, true);
-        this.Reaction = param.parameter3 == string.Empty ?  CharacterReaction.NONE : (CharacterReaction)Enum.Parse(typeof(CharacterReaction), param.parameter3, true);
+        this.Character = param.parameter1 == string.Empty ?  AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
+        this.Position = param.parameter2 == string.Empty ?  AdventurePosition.None : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter2, true);
+        this.Reaction = param.parameter3 == string.Empty ?  CharacterReaction.None : (CharacterReaction)Enum.Parse(typeof(CharacterReaction), param.parameter3, true);
         this.SeFile = param.parameter4;
         
         // Thinking text comes only from the TextThinking mode, not from a column.

@@ -190,7 +190,7 @@ public class CookingDescWindow : MonoBehaviour
     // Set in both modes, but only shown on gamepad.
     count.SetData(OperationIcon.Stick_L, "COOKING_COUNT");
 
-    if (operation == Operation.Keyboard)
+    if (operation == Operation.Mouse)
     {
       count.gameObject.SetActive(false);
       help.SetData(OperationIcon.KeyBord_H, "HELP");

@@ -154,7 +154,7 @@ public class CookingSelectWindow : MonoBehaviour
   {
     move.SetData(OperationIcon.Stick_L, "COOKING_SELECT");
 
-    if (operation == Operation.Keyboard)
+    if (operation == Operation.Mouse)
     {
       move.gameObject.SetActive(false);
       select.SetData(OperationIcon.Mouse_L, "COOKING_SELECT");

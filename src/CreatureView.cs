@@ -1155,7 +1155,7 @@ public class CreatureView : MonoBehaviour,IDropHandler
 	{
 		var sweetsobj = data.pointerDrag.GetComponentInChildren<Wrap_SweetsObjects>();
 
-		if (sweetsobj.State != Wrap_SweetsState.Bag)
+		if (sweetsobj.State != SweetsObject.SweetsObjectState.BAG)
 		{
 			return;
 		}

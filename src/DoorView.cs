@@ -152,7 +152,7 @@ public class DoorView : MonoBehaviour
     /// <summary>指定したオブジェクトがドアを開けた時の処理</summary>
     /// <param name="ended">終了処理</param>
     /// <param name="target">対象オブジェクト</param>
-    public void Open(GameObject target, Action ended)
+    public void Open(GameObject target, Action ended = null)
     {
         //ドアの処理
         if (DoorType != DoorType.Back)  //出入り口の場合

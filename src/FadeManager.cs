@@ -9,10 +9,10 @@ using UniRx.Triggers;
 public class FadeManager : SingletonMonoBehaviour<FadeManager>
 {
     /// <summary>
-    /// Stay means no fade is running. Fade calls rely on Mode returning to Stay or NowFade to
+    /// None means no fade is running. Fade calls rely on Mode returning to None or NowFade to
     /// finish.
     /// </summary>
-    public FadeMode Mode = FadeMode.Stay;
+    public FadeMode Mode = FadeMode.None;
 
     [SerializeField]
     private GameObject viewTop;
@@ -33,16 +33,16 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
     {
         FadeTime = command.FadeTime;
         // Fade-in or fade-out is combined with white or black to pick one of four modes.
-        Mode = command.IsFadeIn ? (command.IsWhite ? FadeMode.White_FadeIn : FadeMode.Black_FadeIn) : (command.IsWhite ? FadeMode.White_FadeOut : FadeMode.Black_FadeOut);
+        Mode = command.IsFadeIn ? (command.IsWhite ? FadeMode.FadeInWhite : FadeMode.FadeIn) : (command.IsWhite ? FadeMode.FadeOutWhite : FadeMode.FadeOut);
 
         // The overlay is turned on before a fade-in starts and turned off only after a fade-out
         // completes.
         if (command.IsFadeIn) viewTop.SetActive(true);
 
-        // Completion is detected when Mode returns to Stay or NowFade, which happens outside this
+        // Completion is detected when Mode returns to None or NowFade, which happens outside this
         // class. First makes onEnded fire only once.
         this.UpdateAsObservable()
-            .Where(_ => Mode == FadeMode.Stay || Mode == FadeMode.NowFade)
+            .Where(_ => Mode == FadeMode.None || Mode == FadeMode.NowFade)
             .First()
             .Subscribe(_ =>
             {
@@ -65,15 +65,15 @@ public class FadeManager : SingletonMonoBehaviour<FadeManager>
         if (isFadeIn)
         {
             viewTop.SetActive(true);
-            Mode = isTransparent ? FadeMode.Tranceparent_FadeIn : FadeMode.Black_FadeIn;
+            Mode = isTransparent ? FadeMode.FadeInHalf : FadeMode.FadeIn;
         }
         else
         {
-            Mode = isTransparent ? FadeMode.Tranceparent_FadeOut : FadeMode.Black_FadeOut;
+            Mode = isTransparent ? FadeMode.FadeOutHalf : FadeMode.FadeOut;
         }
 
         this.UpdateAsObservable()
-            .Where(_ => Mode == FadeMode.Stay || Mode == FadeMode.NowFade)
+            .Where(_ => Mode == FadeMode.None || Mode == FadeMode.NowFade)
             .First()
             .Subscribe(_ =>
             {

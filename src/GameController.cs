@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class GameController : MonoBehaviour
 {
-	public PlayerData PlayerData;
+	public TestPlayerData PlayerData;
 	
 	void Start ()
 	{

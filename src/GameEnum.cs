@@ -54,6 +54,8 @@ public enum CharacterReaction
     Like,
     Dislike,
     Normal,
+    Confusion,
+    WaitAction,
 }
 
 public enum Compare
@@ -134,6 +136,7 @@ public enum Operation
 {
     Mouse = 0,
     Controller,
+    Admin,
 }
 
 public enum OperationIcon
@@ -201,4 +204,28 @@ public enum SalarymanAnim
     None = 0,
     Warp,
     Translate,
+}
+
+/// <summary>
+/// Data.Weather の値
+/// </summary>
+public enum WEATHER
+{
+    CLEAR = 0,
+    CLOUD,
+    RAIN,
+    STORM,
+}
+
+public enum PointId
+{
+    Mouse = -1,
+}
+
+/// <summary>
+/// CreatureData.EventID と比べる値 (None はイベントなし)
+/// </summary>
+public enum MissionType
+{
+    None = -1,
 }

@@ -162,7 +162,7 @@ public class PauseManager : SingletonMonoBehaviour<PauseManager> {
     }
   }
 
-  public void StartPause(List<GameObject> ignoreList, float delay = 0.0f) {
+  public void StartPause(List<GameObject> ignoreList = null, float delay = 0.0f) {
     // A delayed pause already in progress ignores new requests, including their ignore lists.
     if (isWaitDelay) {
       return;

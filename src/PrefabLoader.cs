@@ -48,7 +48,7 @@ public class PrefabLoader : MonoBehaviour
 	/// Caches the loaded prefab, then instantiates a copy, keeping world values false under parent.
 	/// The callback gets the copy, and onEnded runs last.
 	/// </summary>
-	public void LoadPrefab(Transform parent, string path, string filename, Action onEnded, Action<GameObject> callback = null)
+	public void LoadPrefab(Transform parent, string path, string filename, Action onEnded = null, Action<GameObject> onLoadEnded = null)
 	{
 		Action<GameObject> addOrganizeTask = temp =>
 		{
@@ -61,9 +61,9 @@ public class PrefabLoader : MonoBehaviour
 			{
 				prefab.transform.SetParent(parent, false);
 			}
-			if (callback != null)
+			if (onLoadEnded != null)
 			{
-				callback(prefab);
+				onLoadEnded(prefab);
 			}
 			if (onEnded != null)
 			{

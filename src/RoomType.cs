@@ -11,4 +11,6 @@ public enum RoomType
     Shop, // 商店・お菓子店内
     ShopFront, // 商店・お菓子店前
     Moving, // 移動中
+    None,
+    Restaurant,
 }

@@ -554,7 +554,7 @@ public class SearchSpotWindow : MonoBehaviour
         // Selection guide is filled even for key mode, where it is then hidden.
         select.SetData(OperationIcon.Stick_L, "SEARCH_SELECT");
 
-        if (operation == Operation.Key)
+        if (operation == Operation.Mouse)
         {
             select.gameObject.SetActive(false);
             ok.SetData(OperationIcon.Mouse_L, "SEARCH_OK");

@@ -248,7 +248,7 @@ public class ShopWindow : MonoBehaviour {
     private void SetText(Operation operation) {
         //選択画面
         select.SetData(OperationIcon.Stick_L, "SHOP_SELECT");
-        if (operation == Operation.KeyAndMouse) {
+        if (operation == Operation.Mouse) {
             select.gameObject.SetActive(false);
             buy.SetData(OperationIcon.Mouse_L, "SHOP_BUY");
             cancel.SetData(OperationIcon.Mouse_R, "SHOP_CANCEL");

@@ -2,25 +2,6 @@ using System.Collections.Concurrent;
 using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
-public enum BGMList {
-	Title,
-	Main,
-	MainEvent,
-	SubEvent,
-	Ending1,
-	Ending2,
-	Influence
-}
-
-public enum SEList {
-	CookingStart,
-	HarvestStart,
-	Sleep,
-	Success,
-	Failure,
-	Result
-}
-
 static class SoundClass {
 	/// <summary>
 	/// Array order must match BGMList, since the enum value is used as the index.
@@ -49,7 +30,8 @@ static class SoundClass {
 			"Sleep",
 			"Success",
 			"Failure",
-			"Result"
+			"Result",
+			"StartButton"
 		};
 		return SEName[(int)se];
 	}

@@ -160,7 +160,7 @@ public class StoreWindow : MonoBehaviour {
         select.SetData(OperationIcon.Stick_L, "SELECT");
         //ストック画面
         stock.SetData(OperationIcon.Stick_R, "SELECT_STOCK");
-        if (operation == Operation.KeyAndMouse) {
+        if (operation == Operation.Mouse) {
             select.gameObject.SetActive(false);
             stock.gameObject.SetActive(false);
             move.SetData(OperationIcon.DragDrop, "STORE_MOVE");

@@ -71,6 +71,6 @@ public class SwitchingTextMesh : MonoBehaviour
         }
 
         Operation operation = SingletonMonoBehaviour<OperationManager>.Instance.Operation;
-        textMesh.text = AddMasterData.GetText(operation == Operation.keyBoard ? key : KeyController);
+        textMesh.text = AddMasterData.GetText(operation == Operation.Mouse ? key : KeyController);
     }
 }

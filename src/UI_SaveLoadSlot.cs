@@ -236,7 +236,7 @@ public class UI_SaveLoadSlot : MonoBehaviour
             return;
 
         // キー・マウス操作のとき
-        if (Operation.Key == SingletonMonoBehaviour<OperationManager>.Instance.Operation)
+        if (Operation.Mouse == SingletonMonoBehaviour<OperationManager>.Instance.Operation)
         {
             // そのスロットが既に選ばれていたらメッセージを表示する
             if (SingletonMonoBehaviour<SaveLoadManager>.Instance.NodeIndex == NodeIndex)
