@@ -17,6 +17,7 @@ public abstract class EngineTest : IDisposable
 	{
 		EngineHost.Reset();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		GameScene.Manager();
 	}
 
 	public void Dispose()
