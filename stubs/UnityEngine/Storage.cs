@@ -92,7 +92,10 @@ namespace UnityEngine
 				var p = base.CreateProperty(member, memberSerialization);
 				p.Readable = p.Writable = true;
 				p.ObjectCreationHandling = ObjectCreationHandling.Replace;
-				if (typeof(Object).IsAssignableFrom(((FieldInfo)member).FieldType)) p.Converter = new ReferenceConverter();
+				var type = ((FieldInfo)member).FieldType;
+				if (typeof(Object).IsAssignableFrom(type)) p.Converter = new ReferenceConverter();
+				var element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : null;
+				if (element != null && typeof(Object).IsAssignableFrom(element)) p.ItemConverter = new ReferenceConverter();
 				return p;
 			}
 
