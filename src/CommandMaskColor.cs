@@ -23,7 +23,7 @@ public class CommandMaskColor : AdventureCommand
         float b = param.parameter3 == string.Empty ? 0 : float.Parse(param.parameter3);
         float a = param.parameter4 == string.Empty ? 0 : float.Parse(param.parameter4);
         // Each channel is divided by 255, so 255,128,0,255 gives about 1, 0.5, 0, 1.
-        this.MaskColor = new Color((r/255), (b/255), (g/255), (a/255));
+        this.MaskColor = new Color((r/255), (g/255), (b/255), (a/255));
 
         // A non-numeric time gives 0.
         float.TryParse(param.parameter5, out this.ChangeTime);

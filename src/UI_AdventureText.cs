@@ -204,13 +204,13 @@ public class UI_AdventureText : MonoBehaviour {
         }, () =>
         {
             targetBalloon.transform.localScale = new Vector3(0f, 0f, 0f);
-            targetBalloon.gameObject.SetActive(false);
 
             // 念のため文字も非表示にしたりテキストを空にしておく
             ChangeTextAlpha(targetBalloon.GetComponentInChildren<SwitchingText>(), 0);
             // Clearing the text here means a reused balloon never flashes its previous line before
             // the next one fades in.
             targetBalloon.GetComponentInChildren<SwitchingText>().text = string.Empty;
+            targetBalloon.gameObject.SetActive(false);
 
             onEnded();
         }).AddTo(this.gameObject);

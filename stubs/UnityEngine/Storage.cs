@@ -198,6 +198,7 @@ namespace UnityEngine
 	{
 		public static T Load<T>(string path) where T : Object { return null; }
 		public static Object Load(string path) { return null; }
+		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		public static Object GetBuiltinResource(Type type, string path) { return null; }
 	}
 
