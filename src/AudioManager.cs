@@ -182,7 +182,6 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 			Destroy(this);
 			return;
 		}
-		_bgmSource = gameObject.AddComponent<AudioSource>();
 		_seSourceList = new List<AudioSource>();
 		for (int i = 0; i < SE_SOURCE_NUM; i++) { _seSourceList.Add(gameObject.AddComponent<AudioSource>()); }
 		_SpseSourceList = new List<AudioSource>();
