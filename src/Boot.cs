@@ -14,6 +14,7 @@ public class Boot : MonoBehaviour
             // Steam接続されてないんじゃい！
             return;
         }
+        LanguageInfo.SetLanguage();
     }
 
     void Update(){
