@@ -16,7 +16,7 @@ namespace InControl
 
 		public float Value { get; private set; }
 		public bool IsPressed { get { return Value > 0.5f; } }
-		public bool WasPressed { get { return pressedFrame == EngineHost.Frame + 1; } }
+		public bool WasPressed { get { return pressedFrame == EngineHost.Frame; } }
 
 		/// <summary>Host: sets the control for the coming frame (1 for a button held down).</summary>
 		public void SetValue(float value)
