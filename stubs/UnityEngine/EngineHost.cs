@@ -48,10 +48,17 @@ namespace UnityEngine
 		/// <summary>Calls tick once a frame after the Updates, for as long as it returns true (libraries' frame hooks).</summary>
 		public static void EveryUpdate(Func<bool> tick) { everyUpdate.Add(tick); }
 
-		/// <summary>Destroys every object and clears the engine's global state (time, input, scenes).</summary>
+		static bool resetting;
+
+		/// <summary>
+		/// Drops every object (without calling their OnDisable/OnDestroy, unlike a scene change) and
+		/// clears the engine's global state (time, input, scenes).
+		/// </summary>
 		public static void Reset()
 		{
+			resetting = true;
 			foreach (var go in all.ToArray()) DestroyNow(go);
+			resetting = false;
 			roots.Clear();
 			all.Clear();
 			coroutines.Clear();
@@ -204,7 +211,7 @@ namespace UnityEngine
 		static void DestroyComponent(Component c, bool active)
 		{
 			if (c.destroyed) return;
-			if (c is Behaviour b && b.awoken)
+			if (c is Behaviour b && b.awoken && !resetting)
 			{
 				if (active && b.enabled) Call(b, "OnDisable");
 				Call(b, "OnDestroy");
