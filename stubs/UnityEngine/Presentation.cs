@@ -184,7 +184,10 @@ namespace UnityEngine
 		public AnimatorControllerParameterType type { get; set; }
 	}
 
-	/// <summary>Keeps its parameters and the state last asked for; no clip plays here.</summary>
+	/// <summary>
+	/// Keeps its parameters and the state last asked for. No clip is here: the current state plays
+	/// as a one-second loop, so its normalized time grows by the frame time while it is enabled.
+	/// </summary>
 	public class Animator : Behaviour
 	{
 		public bool keepAnimatorControllerStateOnDisable { get; set; }
@@ -230,6 +233,8 @@ namespace UnityEngine
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return state; }
+
+		void Update() { state.normalizedTime += Time.deltaTime * speed; }
 	}
 
 	public class AudioClip : Object
