@@ -151,6 +151,9 @@ public class GuestManager : SingletonMonoBehaviour<GuestManager>
                     {
                         CreatureData data = CreateCreature(addTime);
                         SingletonMonoBehaviour<TestGameController>.Instance.Data.AddGuest(data);
+                        // Guests queued after a failed roll get the same rate again, since only a
+                        // success lowers it.
+                        guestRate--;
 
                         if (Action != null)
                         {
@@ -161,11 +164,10 @@ public class GuestManager : SingletonMonoBehaviour<GuestManager>
                         {
                             onEnded();
                         }
-                        // Guests queued after a failed roll get the same rate again, since only a
-                        // success lowers it.
-                        guestRate--;
+                        return;
                     }
                 }
+                onEnded();
             });
         }
         singleTask.Play();

@@ -241,12 +241,12 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
         {
             return;
         }
+        // 評価を得る
+        GetShopValue(mission);
         // 材料を消費して
         PayNut(mission);
         // 報酬を得て
         GetPrize(mission);
-        // 評価を得る
-        GetShopValue(mission);
         // 依頼を完了する
         gameData.MissionList.Remove(mission);
         // Needs a current weekly record, or this fails after the reward has already been paid.

@@ -50,8 +50,8 @@ public class RobotMessageManager : SingletonMonoBehaviour<RobotMessageManager> {
     } else {
       nowAnimation = true;
       var controller = messageContent.GetComponent<AnimationChecker>();
-      messageContent.GetComponentInChildren<SwitchingText>().text = message;
       messageContent.gameObject.SetActive(true);
+      messageContent.GetComponentInChildren<SwitchingText>().text = message;
       controller.MiddleAction = () =>
       {
         // The on-screen log line is added midway through the animation with the time at that
@@ -75,8 +75,8 @@ public class RobotMessageManager : SingletonMonoBehaviour<RobotMessageManager> {
     // own animation finishes, so index 0 stays valid in both callbacks.
     if (stockLogList.Count > 0 && !nowAnimation) {
       var controller = messageContent.GetComponent<AnimationChecker>();
-      messageContent.GetComponentInChildren<SwitchingText>().text = stockLogList[0].Message;
       messageContent.gameObject.SetActive(true);
+      messageContent.GetComponentInChildren<SwitchingText>().text = stockLogList[0].Message;
       nowAnimation = true;
       controller.MiddleAction = () =>
       {
