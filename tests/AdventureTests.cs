@@ -10,16 +10,6 @@ public class AdventureTests : EngineTest
 {
 	const string MainBgm = "CGM3_Treehouse_AUTUMN_FULL_Loop";
 
-	/// <summary>The main scene loaded from a slot holding a new game's data, so no tutorial starts.</summary>
-	static TestGameController LoadedMain()
-	{
-		string json = JsonUtility.ToJson(GameScene.Main().Data);
-		EngineHost.Reset();
-		GameScene.Manager();
-		PlayerPrefs.SetString(TestGameController.SAVE_KEY + 0, json);
-		return GameScene.Main(0);
-	}
-
 	/// <summary>The main music's clip, in the audio cache as if its bundle had loaded.</summary>
 	static AudioClip CacheMainBgm()
 	{
@@ -47,7 +37,7 @@ public class AdventureTests : EngineTest
 	[Fact]
 	public void AScenarioRunsFromItsRowsToItsEnd()
 	{
-		var controller = LoadedMain();
+		var controller = GameScene.Loaded();
 		var adventure = SingletonMonoBehaviour<AdventureManager>.Instance;
 		var main = CacheMainBgm();
 		EngineHost.Step(Frame);
@@ -93,7 +83,7 @@ public class AdventureTests : EngineTest
 	[Fact]
 	public void TheGameClearShowsItsWindowKeepsTheMusicOffAndGoesBackToTheTitle()
 	{
-		LoadedMain();
+		GameScene.Loaded();
 		var windowTop = new GameObject("GameClearWindow");
 		windowTop.SetActive(false);
 		var window = windowTop.AddComponent<GameClearWindow>();
@@ -119,7 +109,7 @@ public class AdventureTests : EngineTest
 	[Fact]
 	public void RowsParseBlankCellsAndAnyCaseMaskColorLandsInItsChannelsAndWaitClickGoesOnAtAClick()
 	{
-		var controller = LoadedMain();
+		var controller = GameScene.Loaded();
 		var adventure = SingletonMonoBehaviour<AdventureManager>.Instance;
 		var mask = (Image)GameScene.Get(adventure, "maskImage");
 		EngineHost.Step(Frame);
@@ -144,7 +134,7 @@ public class AdventureTests : EngineTest
 	[Fact]
 	public void RainStartsAndStopsItsSpecialSoundOnASpecialSource()
 	{
-		var controller = LoadedMain();
+		var controller = GameScene.Loaded();
 		var audio = SingletonMonoBehaviour<AudioManager>.Instance;
 		var rainClip = new AudioClip { name = "se_rain" };
 		((Dictionary<string, AudioClip>)GameScene.Get(audio, "_seDic")).Add(rainClip.name, rainClip);

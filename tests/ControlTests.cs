@@ -4,17 +4,8 @@ using UnityEngine;
 using Xunit;
 using Pad = InControl.InputManager;
 
-public class ControlTests : EngineTest, IDisposable
+public class ControlTests : EngineTest
 {
-	// The pad is global: each test starts and leaves a fresh generic one.
-	public ControlTests() { Pad.ActiveDevice = new InControl.InputDevice(); }
-
-	public new void Dispose()
-	{
-		Pad.ActiveDevice = new InControl.InputDevice();
-		base.Dispose();
-	}
-
 	/// <summary>
 	/// The UI manager, the input mode and the exit dialog as the UI canvas holds it: the dialog with
 	/// its animator (its idle state played to the end), its checker and button parts, and its

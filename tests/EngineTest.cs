@@ -7,7 +7,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of every test: a fresh engine (no objects, time 0) and an empty PlayerPrefs folder.
+/// Base of every test: a fresh engine (no objects, time 0), a fresh pad, an empty PlayerPrefs
+/// folder and the scene's Manager object.
 /// </summary>
 public abstract class EngineTest : IDisposable
 {
@@ -16,6 +17,7 @@ public abstract class EngineTest : IDisposable
 	protected EngineTest()
 	{
 		EngineHost.Reset();
+		InControl.InputManager.ActiveDevice = new InControl.InputDevice();
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		GameScene.Manager();
 	}

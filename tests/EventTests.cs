@@ -8,7 +8,7 @@ public class EventTests : EngineTest
 	[Fact]
 	public void ABoughtMapStartsItsStoryAndItsRewardsLand()
 	{
-		var data = ShopScene.Loaded().Data;
+		var data = GameScene.Loaded().Data;
 		ShopScene.Patissier();
 		var adventure = SingletonMonoBehaviour<AdventureManager>.Instance;
 		Run(0.5f);
@@ -63,7 +63,7 @@ public class EventTests : EngineTest
 	public void ASaveThatHoldsEverythingUnlocksNothingWhileItLoads()
 	{
 		AchievementManager.Instance.ClearAchievementAll();
-		ShopScene.Loaded(data =>
+		GameScene.Loaded(data =>
 		{
 			foreach (var sweets in TestMasterData.CookingMasterDataList) data.AddBag(new SweetsData(sweets, 1));
 			foreach (var item in TestMasterData.ItemMasterDataList) data.AddItem(item.ID);

@@ -108,7 +108,7 @@ public class GuestTests : EngineTest
 	[Fact]
 	public void ADislikedSweetLowersTheShopValueAndTheGuestLeaves()
 	{
-		var controller = ShopScene.Loaded();
+		var controller = GameScene.Loaded();
 		ShopScene.RobotAndLog();
 		var data = controller.Data;
 		var guest = new CreatureData { ID = 401000 };

@@ -143,7 +143,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void TheWeekIsJudgedAtItsLimitDayAndTheChainMovesOnToItsEnd()
 	{
-		var data = ShopScene.Loaded().Data;
+		var data = GameScene.Loaded().Data;
 		ShopScene.Patissier();
 		var window = ResultWindow();
 		var ok = (Button)GameScene.Get(window, "mainMissionOkButton");

@@ -8,25 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 using Pad = InControl.InputManager;
 
-public class RoomTests : EngineTest, IDisposable
+public class RoomTests : EngineTest
 {
-	public RoomTests() { Pad.ActiveDevice = new InControl.InputDevice(); }
-
-	public new void Dispose()
-	{
-		Pad.ActiveDevice = new InControl.InputDevice();
-		base.Dispose();
-	}
-
-	/// <summary>The main scene started from a save of a new game, so no tutorial runs.</summary>
-	static TestGameController LoadedGame()
-	{
-		PlayerPrefs.SetString(TestGameController.SAVE_KEY + 0, JsonUtility.ToJson(GameScene.Main().Data));
-		EngineHost.Reset();
-		GameScene.Manager();
-		return GameScene.Main(0);
-	}
-
 	/// <summary>The robot as its prefab holds it, standing far from the patissier.</summary>
 	static RobotManager Robot()
 	{
@@ -117,7 +100,7 @@ public class RoomTests : EngineTest, IDisposable
 	[Fact]
 	public void SleepingInTheBedPassesSixHoursAndRestoresHp()
 	{
-		var data = LoadedGame().Data;
+		var data = GameScene.Loaded().Data;
 		var patissier = Patissier();
 		Run(0.1f);
 		data.Hp = 30;
@@ -136,7 +119,7 @@ public class RoomTests : EngineTest, IDisposable
 	[Fact]
 	public void CollapsingAtHpZeroPassesADayAndWakesInMyRoomWithHpRestored()
 	{
-		var data = LoadedGame().Data;
+		var data = GameScene.Loaded().Data;
 		var patissier = Patissier();
 		Run(0.1f);
 		int start = data.GameTime.GetTotalHour();
@@ -157,7 +140,7 @@ public class RoomTests : EngineTest, IDisposable
 	[Fact]
 	public void EachHelpShowsOnTheFirstEntryIntoItsRoomAndIsMarkedSeen()
 	{
-		var controller = LoadedGame();
+		var controller = GameScene.Loaded();
 		// The start-up chain ends when the UI prefab has loaded; here it stops before, so the
 		// test ends it.
 		GameScene.Set(controller, "<IsInit>k__BackingField", true);
@@ -192,7 +175,7 @@ public class RoomTests : EngineTest, IDisposable
 	[Fact]
 	public void TheRoomLightFollowsTheTimeOfDayAndCloudOrRain()
 	{
-		var data = LoadedGame().Data;
+		var data = GameScene.Loaded().Data;
 		data.GameTime.SetTime(1, 8, 0);
 		var backgrounds = new List<SpriteRenderer> { new GameObject("Back0").AddComponent<SpriteRenderer>(), new GameObject("Back1").AddComponent<SpriteRenderer>() };
 		GameScene.Add<TimeAndWeatherScript>(t =>

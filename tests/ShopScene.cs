@@ -10,20 +10,6 @@ using UnityEngine.UI;
 /// </summary>
 static class ShopScene
 {
-	/// <summary>
-	/// The main scene started on a save of a new game's data (slot 0): no tutorial runs. The start-up
-	/// chain stops at UIManager.LoadUI for want of the UI prefabs, so IsLoading stays true.
-	/// </summary>
-	public static TestGameController Loaded(System.Action<TestGameData> setup = null)
-	{
-		var data = GameScene.Main().Data;
-		setup?.Invoke(data);
-		PlayerPrefs.SetString(TestGameController.SAVE_KEY + 0, JsonUtility.ToJson(data));
-		EngineHost.Reset();
-		GameScene.Manager();
-		return GameScene.Main(0);
-	}
-
 	/// <summary>The robot's message balloon and the log window with its line template.</summary>
 	public static LogManager RobotAndLog()
 	{
