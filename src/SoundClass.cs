@@ -30,8 +30,7 @@ static class SoundClass {
 			"Sleep",
 			"Success",
 			"Failure",
-			"Result",
-			"StartButton"
+			"Result"
 		};
 		return SEName[(int)se];
 	}
