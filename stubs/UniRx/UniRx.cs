@@ -17,8 +17,6 @@ namespace UniRx
 
 	public static class Disposable
 	{
-		public static readonly IDisposable Empty = Create(() => { });
-
 		public static IDisposable Create(Action dispose) { return new ActionDisposable(dispose); }
 
 		sealed class ActionDisposable : IDisposable
@@ -51,25 +49,6 @@ namespace UniRx
 			if (IsDisposed) return;
 			IsDisposed = true;
 			current?.Dispose();
-		}
-	}
-
-	public sealed class CompositeDisposable : IDisposable
-	{
-		readonly List<IDisposable> items = new List<IDisposable>();
-		bool disposed;
-
-		public void Add(IDisposable item)
-		{
-			if (disposed) item.Dispose();
-			else items.Add(item);
-		}
-
-		public void Dispose()
-		{
-			disposed = true;
-			foreach (var d in items.ToArray()) d.Dispose();
-			items.Clear();
 		}
 	}
 
@@ -157,15 +136,6 @@ namespace UniRx
 			});
 		}
 
-		public static IObservable<TA> Scan<T, TA>(this IObservable<T> source, TA seed, Func<TA, T, TA> accumulator)
-		{
-			return Operator<T, TA>(source, o =>
-			{
-				TA acc = seed;
-				return v => { acc = accumulator(acc, v); o.OnNext(acc); };
-			});
-		}
-
 		static IObservable<T> Stopping<T>(IObservable<T> source, Func<IObserver<T>, Func<T, bool>> make)
 		{
 			return new AnonymousObservable<T>(observer =>
@@ -212,11 +182,6 @@ namespace UniRx
 			return Stopping<T>(source, o => v => { o.OnNext(v); return false; });
 		}
 
-		public static IObservable<T> First<T>(this IObservable<T> source, Func<T, bool> predicate)
-		{
-			return source.Where(predicate).First();
-		}
-
 		public static IObservable<T> Create<T>(Func<IObserver<T>, IDisposable> subscribe)
 		{
 			return new AnonymousObservable<T>(subscribe);
@@ -256,11 +221,6 @@ namespace UniRx
 			});
 		}
 
-		public static IDisposable Subscribe<T>(this IObservable<T> source)
-		{
-			return source.Subscribe(new Sink<T>(_ => { }, Throw, () => { }));
-		}
-
 		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
 		{
 			return source.Subscribe(new Sink<T>(onNext, Throw, () => { }));
@@ -269,16 +229,6 @@ namespace UniRx
 		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted)
 		{
 			return source.Subscribe(new Sink<T>(onNext, Throw, onCompleted));
-		}
-
-		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError)
-		{
-			return source.Subscribe(new Sink<T>(onNext, onError, () => { }));
-		}
-
-		public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError, Action onCompleted)
-		{
-			return source.Subscribe(new Sink<T>(onNext, onError, onCompleted));
 		}
 
 		static void Throw(Exception ex) { throw ex; }
@@ -302,19 +252,12 @@ namespace UniRx
 		{
 			return AddTo(disposable, component == null ? null : component.gameObject);
 		}
-
-		public static T AddTo<T>(this T disposable, CompositeDisposable container) where T : IDisposable
-		{
-			container.Add(disposable);
-			return disposable;
-		}
 	}
 }
 
 namespace UniRx.Triggers
 {
 	/// <summary>Added to an object by UpdateAsObservable: publishes each of its Updates, completes when it is destroyed.</summary>
-	[DisallowMultipleComponent]
 	public class ObservableUpdateTrigger : MonoBehaviour
 	{
 		readonly List<IObserver<Unit>> observers = new List<IObserver<Unit>>();

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI, written for this project: the UI state types keep what is set on
-// them (nothing is drawn); a Button calls its onClick listeners when clicked, a Slider and a Toggle
-// call theirs when their value changes.
+// them (nothing is drawn); a Button calls its onClick listeners when clicked, a Slider calls
+// its listeners when its value changes.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -31,14 +31,7 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
-		public Type type { get; set; }
-		public float fillAmount { get; set; } = 1f;
-		public bool preserveAspect { get; set; }
-		public void SetNativeSize() { }
 	}
 
 	public class RawImage : MaskableGraphic
@@ -50,14 +43,10 @@ namespace UnityEngine.UI
 	{
 		public virtual string text { get; set; } = "";
 		public Font font { get; set; }
-		public int fontSize { get; set; } = 14;
-		public FontStyle fontStyle { get; set; }
-		public TextAnchor alignment { get; set; }
 		public float lineSpacing { get; set; } = 1f;
 		public bool resizeTextForBestFit { get; set; }
 		public int resizeTextMaxSize { get; set; } = 40;
 		public bool alignByGeometry { get; set; }
-		public bool supportRichText { get; set; } = true;
 	}
 
 	public class Selectable : UIBehaviour
@@ -82,40 +71,21 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Toggle : Selectable
-	{
-		public class ToggleEvent : UnityEvent<bool> { }
-
-		bool on;
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-		public bool isOn
-		{
-			get { return on; }
-			set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
-		}
-	}
-
 	public class Slider : Selectable
 	{
 		public class SliderEvent : UnityEvent<float> { }
 
 		float current;
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-		public float minValue { get; set; } = 0f;
-		public float maxValue { get; set; } = 1f;
-		public bool wholeNumbers { get; set; }
 
 		public float value
 		{
 			get { return current; }
 			set
 			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) v = Mathf.Round(v);
-				if (v == current) return;
-				current = v;
-				onValueChanged.Invoke(v);
+				if (value == current) return;
+				current = value;
+				onValueChanged.Invoke(value);
 			}
 		}
 	}
@@ -124,7 +94,6 @@ namespace UnityEngine.UI
 	{
 		public RectTransform content { get; set; }
 		public float verticalNormalizedPosition { get; set; } = 1f;
-		public float horizontalNormalizedPosition { get; set; }
 	}
 
 	public class LayoutGroup : MonoBehaviour { }
@@ -136,12 +105,8 @@ namespace UnityEngine.UI
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public Vector2 cellSize { get; set; } = new Vector2(100, 100);
 		public Vector2 spacing { get; set; }
 	}
-
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity player loop, written for this project. The host (the example or a test)
-// calls EngineHost.Step(frameTime) once a frame: Start for new behaviours, Update, coroutines and
-// Invoke timers, LateUpdate, then end-of-frame destroys and scene loads. An exception in a callback
-// is logged and the rest of the frame goes on, as in Unity. Reset() clears all global state.
+// calls EngineHost.Step(frameTime) once a frame: Start for new behaviours, Update, coroutines,
+// LateUpdate, then end-of-frame destroys and scene loads. An exception in a callback is logged and
+// the rest of the frame goes on, as in Unity. Reset() clears all global state.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace UnityEngine
 	public class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
 		internal float waitUntil;
@@ -27,15 +26,7 @@ namespace UnityEngine
 		static readonly List<GameObject> all = new List<GameObject>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
-		static readonly List<Invocation> invocations = new List<Invocation>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
-
-		class Invocation
-		{
-			public MonoBehaviour target;
-			public string method;
-			public float at, repeat;
-		}
 
 		/// <summary>Frames stepped since the last Reset.</summary>
 		public static int Frame { get; private set; }
@@ -63,7 +54,6 @@ namespace UnityEngine
 			all.Clear();
 			coroutines.Clear();
 			destroyQueue.Clear();
-			invocations.Clear();
 			everyUpdate.Clear();
 			Frame = 0;
 			Time.Reset();
@@ -94,7 +84,6 @@ namespace UnityEngine
 				if (!keep) everyUpdate.Remove(tick);
 			}
 			RunCoroutines(false);
-			RunInvocations();
 			foreach (var b in Behaviours().ToArray())
 				if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
 			RunCoroutines(true);
@@ -174,7 +163,7 @@ namespace UnityEngine
 			foreach (var c in go.components.ToArray())
 			{
 				if (c is Behaviour b && b.awoken && b.enabled) Call(b, "OnDisable");
-				if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+				if (c is MonoBehaviour mb) StopCoroutines(mb);
 			}
 			foreach (Transform child in go.transform)
 				if (child.gameObject.activeSelf) Deactivate(child.gameObject);
@@ -216,7 +205,7 @@ namespace UnityEngine
 				if (active && b.enabled) Call(b, "OnDisable");
 				Call(b, "OnDestroy");
 			}
-			if (c is MonoBehaviour mb) StopCoroutines(mb, null);
+			if (c is MonoBehaviour mb) StopCoroutines(mb);
 			c.destroyed = true;
 		}
 
@@ -271,7 +260,7 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
-			var co = new Coroutine { owner = owner, root = routine };
+			var co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			if (!owner.gameObject.activeInHierarchy)
 			{
@@ -284,10 +273,10 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (var co in coroutines)
-				if (co.owner == (object)owner && (routine == null || co.root == routine)) co.stopped = true;
+				if (co.owner == (object)owner) co.stopped = true;
 		}
 
 		static bool Ready(Coroutine co, bool endOfFrame)
@@ -299,7 +288,6 @@ namespace UnityEngine
 				case WaitForSeconds w: return !endOfFrame && Time.time >= co.waitUntil;
 				case Coroutine other: return other.done || other.stopped;
 				case AsyncOperation op: return op.isDone;
-				case CustomYieldInstruction c: return !c.keepWaiting;
 				default: return !endOfFrame && co.yieldFrame < Frame;
 			}
 		}
@@ -348,28 +336,6 @@ namespace UnityEngine
 				return;
 			}
 			co.done = true;
-		}
-
-		internal static void Invoke(MonoBehaviour target, string method, float time, float repeat)
-		{
-			invocations.Add(new Invocation { target = target, method = method, at = Time.time + time, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-		}
-
-		static void RunInvocations()
-		{
-			foreach (var inv in invocations.ToArray())
-			{
-				if (inv.target.destroyed) { invocations.Remove(inv); continue; }
-				if (inv.at > Time.time || !inv.target.isActiveAndEnabled) continue;
-				if (inv.repeat > 0) inv.at += inv.repeat;
-				else invocations.Remove(inv);
-				Call(inv.target, inv.method);
-			}
 		}
 
 		/// <summary>Objects not kept by DontDestroyOnLoad go when a single scene is loaded.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's presentation types (renderers, sprites, textures, materials, animator,
-// audio, particles, cameras, lights, physics and navigation), written for this project. Nothing is
+// audio, particles, cameras, physics and navigation), written for this project. Nothing is
 // drawn, heard or simulated here: each keeps the values set on it; Animator stores its parameters;
 // a screen capture is a blank image that EncodeToPNG turns into a real PNG and LoadImage reads back.
 using System;
@@ -15,15 +15,9 @@ namespace UnityEngine
 		public virtual int height { get; protected set; }
 	}
 
-	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-
-		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void Apply() { }
 
 		/// <summary>A PNG of the texture's size; its pixels are blank (nothing is rendered here).</summary>
 		public byte[] EncodeToPNG()
@@ -101,45 +95,30 @@ namespace UnityEngine
 		}
 	}
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
-
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; }
-
-		public Shader shader { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get; set; }
 
 		public void SetColor(string name, Color value) { colors[name] = value; }
 		public Color GetColor(string name) { return colors.TryGetValue(name, out var c) ? c : Color.white; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out var f) ? f : 0f; }
 	}
 
 	public class Renderer : Component
 	{
 		Material materialValue;
 		public bool enabled { get; set; } = true;
-		public Material material { get { return materialValue ?? (materialValue = new Material((Shader)null)); } set { materialValue = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
+		public Material material { get { return materialValue ?? (materialValue = new Material()); } set { materialValue = value; } }
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -151,29 +130,19 @@ namespace UnityEngine
 		public Material material { get; set; }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
 	public class TextMesh : Component
 	{
 		public string text { get; set; }
 		public Font font { get; set; }
-		public int fontSize { get; set; }
 		public Color color { get; set; } = Color.white;
 		public float lineSpacing { get; set; } = 1f;
-		public TextAnchor anchor { get; set; }
 	}
-
-	public class RuntimeAnimatorController : Object { }
 
 	public struct AnimatorStateInfo
 	{
 		public float normalizedTime { get; internal set; }
 		public int fullPathHash { get; internal set; }
-		public int shortNameHash { get { return fullPathHash; } }
 		public float length { get; internal set; }
-		public bool IsName(string name) { return Animator.StringToHash(name) == fullPathHash; }
 	}
 
 	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
@@ -210,7 +179,6 @@ namespace UnityEngine
 		AnimatorStateInfo state;
 
 		public float speed { get; set; } = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
 		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
@@ -221,7 +189,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { parameters_[name] = value; }
 		public float GetFloat(string name) { return parameters_.TryGetValue(name, out var v) && v is float f ? f : 0f; }
 		public void SetTrigger(string name) { triggers.Add(name); }
-		public void ResetTrigger(string name) { triggers.Remove(name); }
 
 		/// <summary>True while a trigger set with SetTrigger has not been reset (for the host to read).</summary>
 		public bool IsTriggerSet(string name) { return triggers.Contains(name); }
@@ -248,8 +215,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
 
@@ -269,10 +234,8 @@ namespace UnityEngine
 		public struct MinMaxCurve
 		{
 			public float constant { get; set; }
-			public float constantMin { get; set; }
-			public float constantMax { get; set; }
-			public MinMaxCurve(float constant) { this.constant = constantMin = constantMax = constant; }
-			public MinMaxCurve(float min, float max) { constantMin = min; constantMax = max; constant = max; }
+			public MinMaxCurve(float constant) { this.constant = constant; }
+			public MinMaxCurve(float min, float max) { constant = max; }
 			public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
 		}
 
@@ -347,7 +310,6 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; }
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size * 0.5f; } }
 	}
 
 	public class Collider : Component
@@ -355,8 +317,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
-
-	public class BoxCollider : Collider { }
 
 	public static class Physics
 	{
@@ -399,21 +359,11 @@ namespace UnityEngine
 			}
 		}
 
-		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
-		public Color backgroundColor { get; set; }
-
 		/// <summary>A ray from the camera's position along its forward axis (no projection is kept here).</summary>
-		public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.forward); }
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.rotation * Vector3.forward); }
 
 		/// <summary>The screen point taken as a world point in front of the camera at position.z.</summary>
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return transform.position + new Vector3(position.x, position.y, position.z); }
-	}
-
-	public class Light : Behaviour
-	{
-		public float intensity { get; set; } = 1f;
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class Canvas : Behaviour
@@ -442,7 +392,6 @@ namespace UnityEngine.AI
 		public Vector3 velocity { get; set; }
 		public float speed { get; set; } = 3.5f;
 		public NavMeshPathStatus pathStatus { get; set; } = NavMeshPathStatus.PathComplete;
-		public float remainingDistance { get { return Vector3.Distance(transform.position, destination); } }
 		public bool hasPath { get; private set; }
 
 		public void ResetPath() { hasPath = false; }

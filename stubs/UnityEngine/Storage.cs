@@ -53,7 +53,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Set(key, "i:" + value); }
 		public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "s:" + value); }
-		public static int GetInt(string key, int defaultValue = 0) { var v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
 		public static float GetFloat(string key, float defaultValue = 0f) { var v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
@@ -200,7 +199,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static T Load<T>(string path) where T : Object { return null; }
-		public static Object Load(string path) { return null; }
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		public static Object GetBuiltinResource(Type type, string path) { return null; }
 	}
@@ -219,34 +217,17 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static AssetBundle LoadFromFile(string path)
-		{
-			Debug.LogError("Unable to open archive file: " + path);
-			return null;
-		}
-
 		public AssetBundleRequest LoadAssetAsync<T>(string name) { return new AssetBundleRequest { isDone = true }; }
 		public T LoadAsset<T>(string name) where T : Object { return null; }
 		public Object LoadAsset(string name) { return null; }
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 	}
 
-	public enum RuntimePlatform { WindowsPlayer = 2, WindowsEditor = 7, OSXPlayer = 1, LinuxPlayer = 13 }
-
-	public enum SystemLanguage { Japanese = 22, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-
 	public static class Application
 	{
 		/// <summary>Where PlayerPrefs are kept; the host or a test may point it elsewhere.</summary>
 		public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		/// <summary>Set by Quit; the host reads it and ends.</summary>
 		public static bool isQuitRequested { get; internal set; }
