@@ -183,10 +183,13 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 			return;
 		}
 		_seSourceList = new List<AudioSource>();
-		for (int i = 0; i < SE_SOURCE_NUM; i++) { _seSourceList.Add(gameObject.AddComponent<AudioSource>()); }
+		for (int i = 0; i < SE_SOURCE_NUM; i++) {
+			_seSourceList.Add(gameObject.AddComponent<AudioSource>());
+		}
 		_SpseSourceList = new List<AudioSource>();
-		for (int i = 0; i < SPECIAL_SE_SOURCE_NUM; i++) { _SpseSourceList.Add(gameObject.AddComponent<AudioSource>()); }
-		_bgmDic = Resources.LoadAll<AudioClip>(BGM_PATH).ToDictionary(clip => clip.name);
+		for (int i = 0; i < SPECIAL_SE_SOURCE_NUM; i++) {
+			_SpseSourceList.Add(gameObject.AddComponent<AudioSource>());
+		}
 		_seDic = Resources.LoadAll<AudioClip>(SE_PATH).ToDictionary(clip => clip.name);
 	}
 

@@ -43,7 +43,7 @@ public class Wrap_MissionManager_Sub : SingletonMonoBehaviour<Wrap_MissionManage
 		// もしもミッション数が増えた場合。
 		if( !SingletonMonoBehaviour<TestGameController>.Instance.IsLoading && preMissionCount != test.MissionList.Count && preMissionCount < test.MissionList.Count )
 		{
-			foreach( var mission in test.MissionList )
+			foreach( var mission in test.MissionList.GetRange( preMissionCount, test.MissionList.Count - preMissionCount ) )
 			{
 				CreatureMasterData.Param creature = TestMasterData.GetCreatureMasterDataParam( mission.CreatureID );
 				SingletonMonoBehaviour<RobotMessageManager>.Instance.ShowMessage( "VISIT_REQUEST", creature.Name, true );

@@ -79,6 +79,39 @@ public class GuestTests : EngineTest
 		Assert.Equal(-1, guest.EventID);
 	}
 
+	[Fact]
+	public void AVariantGuestBuysFromTheShelfAsItsRaceDoes()
+	{
+		var data = GameScene.Main().Data;
+		data.GoodsList[0] = new SweetsData(TestMasterData.CookingMasterDataList[0], 1);
+		data.AddGuest(new CreatureData { ID = 401003 });
+
+		data.AddTime(120);
+		Assert.Equal(TestGameData.COIN_ID, data.GoodsList[0].ID);
+		Assert.Empty(data.GuestList);
+	}
+
+	[Fact]
+	public void TouchingAGuestWithAStoryPlaysItToItsEnd()
+	{
+		var data = GameScene.Loaded().Data;
+		ShopScene.Patissier();
+		var guest = new CreatureData { ID = 402000, EventID = 500000 };
+		data.AddGuest(guest);
+		var view = Creature(guest);
+		var adventure = SingletonMonoBehaviour<AdventureManager>.Instance;
+		EngineHost.Step(Frame);
+
+		view.ChangeTargetState(true);
+		view.CreatureTouch();
+		Run(0.5f);
+		Assert.True(adventure.IsAdventure);
+		Assert.Equal(-1, guest.EventID);
+		Assert.Contains(data.EventDataList, e => e.ID == 500000);
+		Run(5f);
+		Assert.False(adventure.IsAdventure);
+	}
+
 	/// <summary>
 	/// A creature as its prefab would be: main and split views with their animators, the split
 	/// view's animation checker, the eat animation's checker on the root, the shadow, the emotion
@@ -101,6 +134,7 @@ public class GuestTests : EngineTest
 			GameScene.Set(c, "splitAnimator", split.gameObject.AddComponent<Animator>());
 			GameScene.Set(c, "emotionParent", new GameObject("Emotion"));
 			GameScene.Set(c, "shadowSprite", GameScene.Child<SpriteRenderer>(c, "Shadow"));
+			GameScene.Set(c, "buttonContentList", new System.Collections.Generic.List<ButtonContentView>());
 			c.SetData(guest, CreatureState.Move);
 		});
 	}

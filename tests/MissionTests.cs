@@ -101,6 +101,25 @@ public class MissionTests : EngineTest
 	}
 
 	[Fact]
+	public void RequestsArrivingOneByOneAreEachAnnouncedOnce()
+	{
+		var data = GameScene.Main().Data;
+		ShopScene.RobotAndLog();
+		var missions = GameScene.Add<MissionManager>();
+		SubMissions(missions);
+		EngineHost.Step(Frame);
+
+		missions.AddMission();
+		EngineHost.Step(Frame);
+		data.ShopValue = 30;
+		missions.AddMission();
+		EngineHost.Step(Frame);
+		missions.AddMission();
+		EngineHost.Step(Frame);
+		Assert.Equal(new[] { "ぷにぷに", "とげとげ", "とげとげ" }, data.LogList.Select(l => l.Substring(12, 4)));
+	}
+
+	[Fact]
 	public void TheRequestWindowCompletesOnlyWithTheSweetsHeld()
 	{
 		var data = GameScene.Main().Data;

@@ -64,6 +64,21 @@ public class SaveLoadTests : EngineTest
 	}
 
 	[Fact]
+	public void TheSaveWindowTitlesAndAsksInTheDictionarysWords()
+	{
+		GameScene.Main();
+		var window = (SaveLoadWindow)GameScene.Get(GameScene.SaveLoad(), "saveLoadWindow");
+		var message = GameScene.Child<Text>(window, "messageText");
+		var title = GameScene.Child<Text>(window, "saveLoadTitleText");
+		GameScene.Set(window, "messageText", message);
+		GameScene.Set(window, "saveLoadTitleText", title);
+
+		window.ChangeMode(true);
+		Assert.Equal("Overwrite this save?", message.text);
+		Assert.Equal("Save", title.text);
+	}
+
+	[Fact]
 	public void SlotsAreCountedAndTheLowestFreeOneIsSavedInto()
 	{
 		string json = JsonUtility.ToJson(new TestGameData());

@@ -1,7 +1,6 @@
 // The host's part for master data: Unity deserializes the game's ScriptableObject assets from the
-// scene; here each asset is a JSON file in data/ (copied next to the program), read with
-// ScriptableObject.CreateInstance and JsonUtility.FromJsonOverwrite. Shared by the example and the
-// tests.
+// scene; here each asset is a JSON file in data/ (copied next to the tests), read with
+// ScriptableObject.CreateInstance and JsonUtility.FromJsonOverwrite.
 using System;
 using System.IO;
 using System.Reflection;
