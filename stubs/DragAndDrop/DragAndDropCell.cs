@@ -18,9 +18,6 @@ public class DragAndDropCell : MonoBehaviour, IDropHandler
 		public DragAndDropItem Item;
 	}
 
-	public Color EmptyColor = new Color(1f, 1f, 1f, 0.5f);
-	public Color FullColor = Color.white;
-
 	DragAndDropItem myItem;
 
 	public DragAndDropItem GetItem()
@@ -38,7 +35,7 @@ public class DragAndDropCell : MonoBehaviour, IDropHandler
 	public void UpdateBackgroundState()
 	{
 		var background = GetComponent<Image>();
-		if (background != null) background.color = GetItem() != null ? FullColor : EmptyColor;
+		if (background != null) background.color = GetItem() != null ? Color.white : new Color(1f, 1f, 1f, 0.5f);
 	}
 
 	public void RemoveItem()

@@ -6,9 +6,9 @@ using UnityEngine;
 
 namespace InControl
 {
-	public enum InputDeviceStyle { Unknown, Generic, Xbox360, XboxOne, PlayStation4, NintendoSwitch, Steam }
+	public enum InputDeviceStyle { Generic, Xbox360, NintendoSwitch, Steam }
 
-	public enum InputControlType { None, Action1, Action2, Action3, Action4, LeftBumper, RightBumper, LeftTrigger, RightTrigger, RightStickButton, Start, Back, Plus, Minus }
+	public enum InputControlType { Action1, Action2, Action3, Action4, LeftBumper, RightBumper, LeftTrigger, RightTrigger, RightStickButton, Start, Back, Plus, Minus }
 
 	public class InputControl
 	{

@@ -12,7 +12,6 @@ namespace UniRx
 	{
 		public static Unit Default { get { return default(Unit); } }
 		public bool Equals(Unit other) { return true; }
-		public override string ToString() { return "()"; }
 	}
 
 	public static class Disposable

@@ -35,7 +35,6 @@ namespace UnityEngine.EventSystems
 
 		public int pointerId { get; set; } = -1;
 		public GameObject pointerDrag { get; set; }
-		public Vector2 position { get; set; }
 	}
 
 	public static class ExecuteEvents

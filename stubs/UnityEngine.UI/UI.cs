@@ -15,16 +15,12 @@ namespace UnityEngine.UI
 		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
 		protected virtual void Start() { }
-		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 	}
 
 	public class Graphic : UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
 		public bool raycastTarget { get; set; } = true;
-		public Material material { get; set; }
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 
 	public class MaskableGraphic : Graphic { }
@@ -34,10 +30,7 @@ namespace UnityEngine.UI
 		public Sprite sprite { get; set; }
 	}
 
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture { get; set; }
-	}
+	public class RawImage : MaskableGraphic { }
 
 	public class Text : MaskableGraphic
 	{
@@ -52,11 +45,6 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
-
-		public virtual void Select()
-		{
-			if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-		}
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -92,7 +80,6 @@ namespace UnityEngine.UI
 
 	public class ScrollRect : MonoBehaviour
 	{
-		public RectTransform content { get; set; }
 		public float verticalNormalizedPosition { get; set; } = 1f;
 	}
 

@@ -97,12 +97,6 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		/// <summary>Runs frames of frameTime until seconds have passed.</summary>
-		public static void Run(float seconds, float frameTime = 1f / 60f)
-		{
-			for (float t = 0; t < seconds; t += frameTime) Step(frameTime);
-		}
-
 		static IEnumerable<Behaviour> Behaviours()
 		{
 			foreach (var go in all.ToArray())
@@ -123,8 +117,6 @@ namespace UnityEngine
 			foreach (Transform c in go.transform)
 				foreach (var g in Walk(c.gameObject)) yield return g;
 		}
-
-		internal static IEnumerable<GameObject> Roots() { return roots.Where(r => !r.destroyed).ToArray(); }
 
 		internal static void Register(GameObject go)
 		{

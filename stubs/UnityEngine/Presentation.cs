@@ -112,7 +112,6 @@ namespace UnityEngine
 		Material materialValue;
 		public bool enabled { get; set; } = true;
 		public Material material { get { return materialValue ?? (materialValue = new Material()); } set { materialValue = value; } }
-		public int sortingOrder { get; set; }
 	}
 
 	public class SpriteRenderer : Renderer
@@ -125,8 +124,6 @@ namespace UnityEngine
 
 	public class Font : Object
 	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
 		public Material material { get; set; }
 	}
 
@@ -134,15 +131,12 @@ namespace UnityEngine
 	{
 		public string text { get; set; }
 		public Font font { get; set; }
-		public Color color { get; set; } = Color.white;
-		public float lineSpacing { get; set; } = 1f;
 	}
 
 	public struct AnimatorStateInfo
 	{
 		public float normalizedTime { get; internal set; }
 		public int fullPathHash { get; internal set; }
-		public float length { get; internal set; }
 	}
 
 	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
@@ -186,8 +180,6 @@ namespace UnityEngine
 		public bool GetBool(string name) { return parameters_.TryGetValue(name, out var v) && v is bool b && b; }
 		public void SetInteger(string name, int value) { parameters_[name] = value; }
 		public int GetInteger(string name) { return parameters_.TryGetValue(name, out var v) && v is int i ? i : 0; }
-		public void SetFloat(string name, float value) { parameters_[name] = value; }
-		public float GetFloat(string name) { return parameters_.TryGetValue(name, out var v) && v is float f ? f : 0f; }
 		public void SetTrigger(string name) { triggers.Add(name); }
 
 		/// <summary>True while a trigger set with SetTrigger has not been reset (for the host to read).</summary>
@@ -204,29 +196,21 @@ namespace UnityEngine
 		void Update() { state.normalizedTime += Time.deltaTime * speed; }
 	}
 
-	public class AudioClip : Object
-	{
-		public float length { get; set; }
-	}
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		public bool loop { get; set; }
-		public float time { get; set; }
 		public bool isPlaying { get; private set; }
 
-		/// <summary>The clips played with PlayOneShot, in order (nothing is heard here).</summary>
-		public List<AudioClip> OneShots { get; } = new List<AudioClip>();
-
 		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; time = 0f; }
+		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
 		public void UnPause() { isPlaying = clip != null; }
-		public void PlayOneShot(AudioClip clip) { OneShots.Add(clip); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { OneShots.Add(clip); }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public class ParticleSystem : Component
@@ -241,8 +225,7 @@ namespace UnityEngine
 
 		public struct MinMaxGradient
 		{
-			public Color color { get; set; }
-			public MinMaxGradient(Color color) { this.color = color; }
+			public MinMaxGradient(Color color) { }
 		}
 
 		/// <summary>A module is a view on its system's settings, as in Unity.</summary>
@@ -263,7 +246,6 @@ namespace UnityEngine
 		public struct EmissionModule
 		{
 			internal ParticleSystem system;
-			public bool enabled { get { return system.Get("emission", true); } set { system.settings["emission"] = value; } }
 			public MinMaxCurve rateOverTime { get { return system.Get("rateOverTime", new MinMaxCurve(10f)); } set { system.settings["rateOverTime"] = value; } }
 		}
 
@@ -283,39 +265,27 @@ namespace UnityEngine
 		public bool isPlaying { get; private set; }
 		public bool isStopped { get { return !isPlaying; } }
 
-		/// <summary>The particles emitted by Emit so far (none is simulated here).</summary>
-		public int EmittedCount { get; private set; }
-
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void Emit(int count) { EmittedCount += count; }
+		public void Emit(int count) { }
 	}
 
-	public struct Ray
-	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-	}
+	public struct Ray { }
 
 	public struct RaycastHit
 	{
 		public Transform transform { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 	}
 
 	public struct Bounds
 	{
 		public Vector3 center { get; set; }
-		public Vector3 size { get; set; }
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 	}
 
 	public class Collider : Component
 	{
-		public bool enabled { get; set; } = true;
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public Bounds bounds { get { return new Bounds { center = transform.position }; } }
 	}
 
 	public static class Physics
@@ -359,8 +329,8 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A ray from the camera's position along its forward axis (no projection is kept here).</summary>
-		public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, transform.rotation * Vector3.forward); }
+		/// <summary>A blank ray (no projection is kept here, and no physics scene reads a ray).</summary>
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(); }
 
 		/// <summary>The screen point taken as a world point in front of the camera at position.z.</summary>
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return transform.position + new Vector3(position.x, position.y, position.z); }
@@ -368,29 +338,25 @@ namespace UnityEngine
 
 	public class Canvas : Behaviour
 	{
-		public int sortingOrder { get; set; }
 		public Camera worldCamera { get; set; }
 	}
 
 	public class CanvasGroup : Component
 	{
 		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 	}
 }
 
 namespace UnityEngine.AI
 {
-	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum NavMeshPathStatus { PathComplete, PathInvalid }
 
-	/// <summary>No navigation mesh here: an agent keeps the destination set on it and does not move.</summary>
+	/// <summary>No navigation mesh here: an agent takes a destination and does not move.</summary>
 	public class NavMeshAgent : Behaviour
 	{
 		public bool isStopped { get; set; }
-		public Vector3 destination { get; set; }
 		public Vector3 velocity { get; set; }
-		public float speed { get; set; } = 3.5f;
 		public NavMeshPathStatus pathStatus { get; set; } = NavMeshPathStatus.PathComplete;
 		public bool hasPath { get; private set; }
 
@@ -398,7 +364,6 @@ namespace UnityEngine.AI
 
 		public bool SetDestination(Vector3 target)
 		{
-			destination = target;
 			hasPath = true;
 			return true;
 		}

@@ -62,7 +62,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Escape = 27, A = 97, C = 99, D = 100, H = 104, V = 118, X = 120, Z = 122, Mouse0 = 323, Mouse1, Mouse2 }
+	public enum KeyCode { Escape = 27, A = 97, C = 99, D = 100, H = 104, V = 118, X = 120, Z = 122, Mouse0 = 323 }
 
 	/// <summary>The host sets what is held, pressed and released for the next frame.</summary>
 	public static class Input

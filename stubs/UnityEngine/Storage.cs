@@ -183,8 +183,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			var o = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -203,10 +201,7 @@ namespace UnityEngine
 		public static Object GetBuiltinResource(Type type, string path) { return null; }
 	}
 
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object asset { get; internal set; }
-	}
+	public class AssetBundleRequest : AsyncOperation { }
 
 	/// <summary>No bundle can be read here: loading one fails as a missing or unreadable file does in Unity.</summary>
 	public class AssetBundle : Object

@@ -26,12 +26,9 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		/// <summary>Where log lines go; the console unless the host sets another writer.</summary>
-		public static Action<string> Sink = Console.WriteLine;
-
-		public static void Log(object message) { Sink(message?.ToString() ?? "Null"); }
-		public static void LogError(object message) { Sink("Error: " + message); }
-		public static void LogException(Exception exception) { Sink("Exception: " + exception); }
+		public static void Log(object message) { Console.WriteLine(message?.ToString() ?? "Null"); }
+		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 	}
 
 	public class YieldInstruction { }

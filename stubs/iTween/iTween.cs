@@ -87,11 +87,6 @@ public class iTween : MonoBehaviour
 		return tween;
 	}
 
-	public static void Stop()
-	{
-		foreach (var t in FindObjectsOfType<iTween>()) t.Halt();
-	}
-
 	public static void Stop(GameObject target)
 	{
 		foreach (var t in target.GetComponents<iTween>()) t.Halt();
