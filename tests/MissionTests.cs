@@ -76,14 +76,21 @@ public class MissionTests : EngineTest
 		});
 	}
 
-	[Fact]
-	public void ARequestIsAnnouncedAndReportedWhenItRunsOut()
+	/// <summary>A new game with the robot's balloon, the log and the request manager and window, one frame on.</summary>
+	static MissionManager AnnouncingRequests(out TestGameData data)
 	{
-		var data = GameScene.Main().Data;
+		data = GameScene.Main().Data;
 		ShopScene.RobotAndLog();
 		var missions = GameScene.Add<MissionManager>();
 		SubMissions(missions);
 		EngineHost.Step(Frame);
+		return missions;
+	}
+
+	[Fact]
+	public void ARequestIsAnnouncedAndReportedWhenItRunsOut()
+	{
+		var missions = AnnouncingRequests(out var data);
 
 		missions.AddMission();
 		EngineHost.Step(Frame);
@@ -103,11 +110,7 @@ public class MissionTests : EngineTest
 	[Fact]
 	public void RequestsArrivingOneByOneAreEachAnnouncedOnce()
 	{
-		var data = GameScene.Main().Data;
-		ShopScene.RobotAndLog();
-		var missions = GameScene.Add<MissionManager>();
-		SubMissions(missions);
-		EngineHost.Step(Frame);
+		var missions = AnnouncingRequests(out var data);
 
 		missions.AddMission();
 		EngineHost.Step(Frame);
