@@ -81,6 +81,7 @@ public class AchievementManager : MonoBehaviour {
         SteamUserStats.ClearAchievement(Achievement.ACH_PLAY_NORMALEND.ToString());
         SteamUserStats.ClearAchievement(Achievement.ACH_PLAY_TRUEEND.ToString());
         SteamUserStats.ClearAchievement(Achievement.ACH_MAKE_ALLSWEETS.ToString());
+        SteamUserStats.ClearAchievement(Achievement.ACH_PARAM_LEVELMAX.ToString());
         SteamUserStats.ClearAchievement(Achievement.ACH_READ_SCENARIOALL.ToString());
         SteamUserStats.ClearAchievement(Achievement.ACH_BUY_ALLITEM.ToString());
         SteamUserStats.ClearAchievement(Achievement.ACH_PLAY_EARLYFINISH.ToString());

@@ -38,12 +38,12 @@ public class AesManager
 	public static byte[] GetDecryptedData(string filePath, string salt, string password)
 	{
 		using(FileStream fs = new FileStream (filePath, FileMode.Open, FileAccess.Read))
+		using(RijndaelManaged aes = new RijndaelManaged())
 		{
 			byte[] encrypted = new byte[fs.Length];
 			// Assumes a single Read fills the buffer.
 			fs.Read(encrypted, 0, encrypted.Length);
 
-			RijndaelManaged aes = new RijndaelManaged();
 			aes.KeySize = 128;
 			aes.BlockSize = 128;
 

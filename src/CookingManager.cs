@@ -189,9 +189,8 @@ public class CookingManager : SingletonMonoBehaviour<CookingManager>
             {
                 if (cookingData.UseNutList[i] > 0)
                 {
-                    // Uses sweets.Count, which Cook sets to 1, so the figure is the amount per
-                    // sweet, not for all num sweets.
-                    message += symbolList[i] + Mathf.CeilToInt(cookingData.UseNutList[i] * sweets.Count);
+                    // The amount for all num sweets, as Cook removes it.
+                    message += symbolList[i] + Mathf.CeilToInt(cookingData.UseNutList[i] * num);
                 }
             }
             message = message + "　を消費して" + sweets.Name + "を " + num + "個 作りました";

@@ -34,8 +34,8 @@ public class Dictionary : ScriptableObject
                         case LanguageType.Chinese2: language = param.value4; break;
                     }
 
-                    // Add throws if two rows share a key, leaving the lookup partly filled.
-                    Dictionary.Add(param.key,language);
+                    // A key on two rows takes the later row's text.
+                    Dictionary[param.key] = language;
                 }
             }
 
@@ -60,7 +60,7 @@ public class Dictionary : ScriptableObject
                         case LanguageType.Chinese2: language = param.value4; break;
                     }
 
-                    Dictionary.Add(param.key,language);
+                    Dictionary[param.key] = language;
                 }
             }
             // A missing key yields the literal text "NULL" rather than an exception, so gaps show

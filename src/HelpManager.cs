@@ -13,8 +13,6 @@ public class HelpManager : SingletonMonoBehaviour<HelpManager> {
     [SerializeField]
     GameObject viewTop = default;
 
-    bool isPause;
-
     public bool IsForemost {
         get {
             return viewTop.activeSelf && (SingletonMonoBehaviour<UIManager>.Instance.GetForemostObj() == viewTop);
@@ -111,7 +109,7 @@ public class HelpManager : SingletonMonoBehaviour<HelpManager> {
     public void MakeHelpPanel(string panelName, bool existsControllerPanel = false) {
 
         IsHelp = true;
-        isPause = false;
+        bool isPause = false;
         if (!SingletonMonoBehaviour<PauseManager>.Instance.IsPause) {
             isPause = true;
             SingletonMonoBehaviour<PauseManager>.Instance.StartPause();

@@ -123,9 +123,9 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
         else
         {
             actionNext = () => {
+                GetShopValue(mainMission);
                 PayNut(mainMission);
                 GetPrize(mainMission);
-                GetShopValue(mainMission);
                 ShowResult(100);
             };
             gameData.CurrentWeeklyData.MainMissionClear = true;
@@ -249,7 +249,7 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
         GetPrize(mission);
         // 依頼を完了する
         gameData.MissionList.Remove(mission);
-        // Needs a current weekly record, or this fails after the reward has already been paid.
+        // Needs a current weekly record, as AddShopValue and AddCoin do.
         gameData.CurrentWeeklyData.MissionNum ++;
         gameData.CurrentWeeklyData.MissionComplite ++;
     }

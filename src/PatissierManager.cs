@@ -15,6 +15,7 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
 
     public Direction direction = Direction.LeftRight;
     Vector3 prePosition;
+    Vector3 preAdventurePosition;
     Quaternion preRotation;
 
     public CharacterReaction AdvReaction = CharacterReaction.None;
@@ -654,9 +655,6 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
 
     public bool ForceBackDoorOpen()
 	{
-		// The lock is set before the door search and is not cleared when no door is in 1.7 range,
-		// so a false result leaves input locked.
-		isLimitOperation = true;
         MoveStop();
 
         List<DoorView> doorViews = new List<DoorView>(SingletonMonoBehaviour<RoomManager>.Instance.GetComponentsInChildren<DoorView>());
@@ -665,6 +663,7 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
         if (nearDoor == null) {return false;}
 		
 		{
+			isLimitOperation = true;
 			SingletonMonoBehaviour<TestGameController>.Instance.Data.NowRoom = RoomType.Moving;
 
 			direction = Direction.Front;
@@ -798,9 +797,8 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
     {
         MoveStop();
 
-        // The spot before the scene is saved so ReturnPreAdventurePosition can put the hero back;
-        // prePosition is also what DirectionCheck compares against.
-        prePosition = transform.localPosition;
+        // The spot before the scene is saved so ReturnPreAdventurePosition can put the hero back.
+        preAdventurePosition = transform.localPosition;
         preRotation = transform.localRotation;
 
         float posX = 0.0f;
@@ -848,7 +846,7 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
 
     public void ReturnPreAdventurePosition()
     {
-        transform.localPosition = prePosition;
+        transform.localPosition = preAdventurePosition;
         transform.localRotation = preRotation;
     }
 
@@ -1187,7 +1185,7 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
 
     public void AdventureMove(DoorView targetDoor, AdventurePosition pos, int cameraNum, System.Action onEnded)
     {
-        prePosition = transform.localPosition;
+        preAdventurePosition = transform.localPosition;
         preRotation = transform.localRotation;
 
         float moveXPos = targetDoor.LinkObject.transform.position.x;

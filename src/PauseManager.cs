@@ -34,6 +34,7 @@ public class PauseManager : SingletonMonoBehaviour<PauseManager> {
   private NavMeshAgent[] pausingAgents;
   private ParticleSystem[] pausingParticles;
   private bool isWaitDelay;
+  private IDisposable waitDelay;
 
   public List<GameObject> IgnoreGameObjects = new List<GameObject>();
 
@@ -177,8 +178,8 @@ public class PauseManager : SingletonMonoBehaviour<PauseManager> {
     // NOTE: delayがある場合はMove完了まで待つ
     float effecttime = delay;
     // Elapsed time is summed each frame and the stream completes once it passes the delay; with
-    // zero delay it completes after the first frame.
-    this.UpdateAsObservable()
+    // zero delay it completes after the first frame. EndPause cancels a pause still waiting.
+    waitDelay = this.UpdateAsObservable()
         .Select(_ => Time.deltaTime)
         .Scan((a, b) => (a + b))
         .TakeWhile(t => t <= effecttime)
@@ -194,6 +195,8 @@ public class PauseManager : SingletonMonoBehaviour<PauseManager> {
   public void EndPause() {
     // The ignore list lasts only for one pause and is emptied when it ends.
     IgnoreGameObjects.Clear();
+    waitDelay?.Dispose();
+    isWaitDelay = false;
     this.pausing = false;
   }
 }

@@ -15,6 +15,7 @@ public class RoomManager : SingletonMonoBehaviour<RoomManager> {
   private List<CinemachineVirtualCamera> cameraList;
 
   private int prePosition;
+  private int preAdventurePosition;
 
   public RoomManager() {
     this.cameraList = new List<CinemachineVirtualCamera>();
@@ -145,11 +146,11 @@ public class RoomManager : SingletonMonoBehaviour<RoomManager> {
       // change.
       case -1: break;
       case -99:
-        CameraChange(prePosition, true);
+        CameraChange(preAdventurePosition, true);
         break;
       default:
         // The current live camera is saved first so -99 can return to it later.
-        prePosition = cameraList.FindIndex((data) => (data.Priority == 10));
+        preAdventurePosition = cameraList.FindIndex((data) => (data.Priority == 10));
         CameraChange(position, true);
         break;
     }

@@ -720,17 +720,25 @@ public class TestGameData
         RaceDataList[creature.CreatureType - 1] += value;
     }
 
+    /// <summary>
+    /// The creature's first event not yet in EventDataList, or -1 when none is left.
+    /// </summary>
     public int GetCreatureEvent(int creatureID)
     {
         List<GameEventMasterData.Param> eventCreatureList = TestMasterData.GetEventCreature(creatureID);
-        foreach(GameEventData gameEventData1 in EventDataList)
+        foreach(GameEventMasterData.Param gameEventData1 in eventCreatureList)
         {
+            bool isPlayed = false;
             foreach(GameEventData gameEventData2 in EventDataList)
             {
                 if(gameEventData1.ID == gameEventData2.ID)
                 {
-                    continue;
+                    isPlayed = true;
                 }
+            }
+            if(isPlayed)
+            {
+                continue;
             }
             return gameEventData1.ID;
         }

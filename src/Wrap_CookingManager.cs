@@ -457,8 +457,8 @@ public class Wrap_CookingManager : SingletonMonoBehaviour<Wrap_CookingManager>
 
         for(int i = 0;i < preRateList.Count;++i)
         {
-            // A recipe may be added twice if both checks match it.
-            if(preRateList[i] == 0 && newRateList[i] > 0)
+            // A recipe the trigger check above has already added is not added again.
+            if(preRateList[i] == 0 && newRateList[i] > 0 && !newRecipeList.Contains(TestMasterData.CookingMasterDataList[i]))
             {
                 CookingMasterData.Param cookingData = TestMasterData.CookingMasterDataList[i];
                 int triggerItemIndex = TestMasterData.CookingMasterDataList.FindIndex(x => x.ID == cookingData.TriggerID);

@@ -54,9 +54,7 @@ public class Wrap_ItemManager : SingletonMonoBehaviour<Wrap_ItemManager>
 
 	public void ChangeIndex( int addNumber )
 	{
-		// The upper bound is Count, not Count - 1, so Index can pass the last visible item; the
-		// watcher then keeps the old ShopItemIndex.
-		Index = Mathf.Clamp( Index + addNumber, 0, GetActiveShopItemCount() );
+		Index = Mathf.Clamp( Index + addNumber, 0, GetActiveShopItemCount() - 1 );
 	}
 	public bool IsIndexMin { get { return Index <= 0; } }
 	public bool IsIndexMax { get { return Index >= GetActiveShopItemCount() - 1; } }

@@ -84,6 +84,21 @@ public class CookingTests : EngineTest
 		Assert.Empty(CookOnce(wrap, 3));
 	}
 
+	[Fact]
+	public void ARecipeUnlockedByItsTriggerAndByTheLevelTheCookGaveIsAnnouncedOnce()
+	{
+		var wrap = GameScene.Add<Wrap_CookingManager>(w => GameScene.Set(w, "cookingManager", cooking));
+		wrap.TargetCooking = Recipe(0);
+		GameScene.Set(wrap, "resultSweets", new SweetsData(Recipe(0), 1));
+		data.CookCountList[0] = 2;
+		// The berry cake 30 levels above the cook: rate 0 until this cook's 2 exp bring level 3.
+		Recipe(2).Level = 32;
+		data.CookingExp = 28;
+		Assert.Equal(0f, data.GetCookingRate(Recipe(2)));
+
+		Assert.Equal(new[] { 100002 }, CookOnce(wrap, 2).Select(r => r.ID));
+	}
+
 	/// <summary>The end of a cook as the effect's finish calls it: pay, count, then the new-recipe check.</summary>
 	List<CookingMasterData.Param> CookOnce(Wrap_CookingManager wrap, int countBefore)
 	{

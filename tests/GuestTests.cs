@@ -73,10 +73,13 @@ public class GuestTests : EngineTest
 		var guest = new CreatureData { ID = 402000 };
 		guest.SetEvent(data);
 		Assert.Equal(500000, guest.EventID);
+		Assert.Equal(500000, data.GetCreatureEvent(402000));
 
 		data.EventDataList.Add(new GameEventData(500000));
 		guest.SetEvent(data);
 		Assert.Equal(-1, guest.EventID);
+		Assert.Equal(-1, data.GetCreatureEvent(402000));
+		Assert.Equal(-1, data.GetCreatureEvent(401000));
 	}
 
 	[Fact]

@@ -40,6 +40,25 @@ public class MissionTests : EngineTest
 	}
 
 	[Fact]
+	public void AMainMissionWhoseShopValueIsMinusOneCountsTheSweetsBeforePayingThem()
+	{
+		var data = GameScene.Main().Data;
+		var missions = GameScene.Add<MissionManager>();
+		missions.MainMissionAction = next => next();
+		missions.WeeklyAction = next => { };
+		// Week 1 (700000, 2 nut cookies for 100 coins) with shop value -1: 1.5 per sweet held.
+		data.CurrentWeeklyData.MasterData.ShopValue = -1;
+		data.AddBag(Sweet(0));
+		data.AddBag(Sweet(0));
+		data.AddTime(10);
+
+		missions.CheckMissionLimit();
+		Assert.Equal(3, data.ShopValue);
+		Assert.Equal(100, data.Money);
+		Assert.Equal(0, data.CountBag());
+	}
+
+	[Fact]
 	public void ANewDayBringsRequestsOnlyAboveTwentyShopValue()
 	{
 		var data = GameScene.Main().Data;

@@ -37,4 +37,24 @@ public class PauseTests : EngineTest
 		Assert.False(agent.isStopped);
 		Assert.Empty(pause.IgnoreGameObjects);
 	}
+
+	[Fact]
+	public void APauseStillWaitingWhenThePauseEndsNeverComes()
+	{
+		GameScene.Main();
+		var pause = SingletonMonoBehaviour<PauseManager>.Instance;
+		var world = GameScene.Child<AnimationChecker>(pause, "World");
+		EngineHost.Step(Frame);
+
+		pause.StartPause(null, 0.5f);
+		Run(0.2f);
+		pause.EndPause();
+		Run(0.5f);
+		Assert.False(pause.IsPause);
+		Assert.True(world.enabled);
+
+		pause.StartPause(null, 0.5f);
+		Run(0.55f);
+		Assert.True(pause.IsPause);
+	}
 }

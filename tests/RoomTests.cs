@@ -105,6 +105,8 @@ public class RoomTests : EngineTest
 		Run(0.1f);
 		data.Hp = 30;
 		int start = data.GameTime.GetTotalHour();
+		// Back from a search with no door in reach: nothing opens and input stays free.
+		Assert.False(patissier.ForceBackDoorOpen());
 
 		Pad.ActiveDevice.Action1.SetValue(1);
 		EngineHost.Step(Frame);
@@ -114,6 +116,28 @@ public class RoomTests : EngineTest
 		Assert.Equal(start + 6, data.GameTime.GetTotalHour());
 		Assert.Equal(100, data.Hp);
 		Assert.Equal(PatissierAnim.None, patissier.Anim);
+	}
+
+	[Fact]
+	public void AStorySceneReturnsTheCameraAndThePatissierToWhereTheyWere()
+	{
+		GameScene.Loaded();
+		var patissier = Patissier();
+		var rooms = SingletonMonoBehaviour<RoomManager>.Instance;
+		var cameras = (List<CinemachineVirtualCamera>)GameScene.Get(rooms, "cameraList");
+		Run(0.1f);
+		rooms.CameraChange(2);
+		var spot = patissier.transform.localPosition;
+
+		rooms.SetCameraAdventure(3);
+		patissier.SetAdventurePosition(AdventurePosition.Left1, 3, () => { });
+		Assert.Equal(10, cameras[3].Priority);
+		Run(0.5f);
+		rooms.SetCameraAdventure(-99);
+		patissier.ReturnPreAdventurePosition();
+		Assert.Equal(10, cameras[2].Priority);
+		Assert.Equal(9, cameras[3].Priority);
+		Assert.Equal(spot, patissier.transform.localPosition);
 	}
 
 	[Fact]
@@ -170,6 +194,29 @@ public class RoomTests : EngineTest
 		Run(0.1f);
 		Assert.Equal(1, data.HelpList[4]);
 		Assert.True(SingletonMonoBehaviour<AdventureManager>.Instance.IsAdventure);
+	}
+
+	[Fact]
+	public void TwoHelpPanelsOpenedInTurnEndThePauseOnceBothAreClosed()
+	{
+		GameScene.Loaded();
+		var help = Help();
+		var pause = SingletonMonoBehaviour<PauseManager>.Instance;
+		// The help panel's prefab (not here), kept inactive as the loader's cache would hold it.
+		var prefab = new GameObject("helppanel_0");
+		prefab.SetActive(false);
+		prefab.AddComponent<HelpPanelView>();
+		PrefabLoader.Instance.ObjectDictionary["_game/prefab/help/helppanel_0"] = prefab;
+		EngineHost.Step(Frame);
+
+		help.MakeHelpPanel("0");
+		EngineHost.Step(Frame);
+		Assert.True(pause.IsPause);
+		help.MakeHelpPanel("0");
+		var parent = (Transform)GameScene.Get(help, "helpPanelParent");
+		foreach (var panel in parent.GetComponentsInChildren<HelpPanelView>(true)) panel.DestroyAction();
+		EngineHost.Step(Frame);
+		Assert.False(pause.IsPause);
 	}
 
 	[Fact]
