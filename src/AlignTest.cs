@@ -57,8 +57,7 @@ public class AlignTest : MonoBehaviour {
 
   public void StartButton_OnClick() {
     resultText.text = "計測中";
-    // The stopwatch is never reset, so each result adds to the earlier runs.
-    sw.Start();
+    sw.Restart();
     Test();
     sw.Stop();
     resultText.text = string.Empty + sw.Elapsed;

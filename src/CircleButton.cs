@@ -20,7 +20,7 @@ public class CircleButton : MonoBehaviour, ICanvasRaycastFilter {
 		RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, sp, eventCamera, out lp);
 
 		// 距離が radius より近ければtrue、それ以外はfalse
-		return Vector2.Distance(lp, this.transform.position) < radius;
+		return Vector2.Distance(lp, Vector2.zero) < radius;
 	}
 
 }

@@ -40,10 +40,11 @@ public class HelpPanelView : MonoBehaviour
     {
         // 前面にいない場合、処理を行わない。
         if (!HelpManager.Instance.IsForemost) return;
-        // Tap, ControllerAction and CheckOperation may each destroy the panel in the same frame;
-        // Destroy takes effect at the end of the frame.
+        // Tap and ControllerAction may each close the panel in the same frame; Destroy takes effect
+        // at the end of the frame, so a closed panel (help ended) is not rebuilt by CheckOperation.
         Tap();
         ControllerAction();
+        if (!HelpManager.Instance.IsForemost) return;
         CheckOperation();
     }
 

@@ -157,8 +157,8 @@ public class SaveLoadWindow : MonoBehaviour
                     break;
             }
             // The select hint is expected to have at least two Image children, for the left and
-            // right bumper icons.
-            var sprites = select.GetComponentsInChildren<Image>();
+            // right bumper icons; they are found while it is still hidden from mouse operation.
+            var sprites = select.GetComponentsInChildren<Image>(true);
             sprites[0].sprite = SingletonMonoBehaviour<TitleController>.Instance != null ? SingletonMonoBehaviour<TitleController>.Instance.GetOperationSprite(left) : AddMasterData.GetOperationSprite(left);
             sprites[1].sprite = SingletonMonoBehaviour<TitleController>.Instance != null ? SingletonMonoBehaviour<TitleController>.Instance.GetOperationSprite(right) : AddMasterData.GetOperationSprite(right);
             select.SetActive(true);
@@ -385,9 +385,9 @@ public class SaveLoadWindow : MonoBehaviour
 
             if (!isAxisInUse[0])
             {
-                // current can be null if nothing is selected. Each step changes the slider by a
+                // current is null if nothing is selected. Each step changes the slider by a
                 // tenth of the raw axis, which is 0.1.
-                Slider slider = current.GetComponent<Slider>();
+                Slider slider = current != null ? current.GetComponent<Slider>() : null;
                 if (slider != null)
                 {
                     slider.value += (axisX / 10);
@@ -444,7 +444,8 @@ public class SaveLoadWindow : MonoBehaviour
         {
             isAxisInUse[1] = false;
 
-            if (pressCorutine != null)
+            // A held horizontal input keeps its long-press coroutine.
+            if (pressCorutine != null && !moved)
             {
                 StopCoroutine(pressCorutine);
                 pressCorutine = null;

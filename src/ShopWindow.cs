@@ -116,6 +116,7 @@ public class ShopWindow : MonoBehaviour {
                 var index = Wrap_ItemManager.Instance.ShopItemIndex;
                 SetData(index);
                 ChangeButtonActive();
+                ChangeTextState();
             }).AddTo(gameObject);
         
         gameObject.ObserveEveryValueChanged(_ => OperationManager.Instance.Operation)

@@ -44,7 +44,7 @@ public class SwitchingText2ForSingle : SwitchingText
         string format = newkey;
         if (UseDictionary)  //辞書を使うかどうか
         {
-            format = GetText(Key);
+            format = GetText(newkey);
         }
 
         //引数を入れる処理

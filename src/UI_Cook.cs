@@ -164,6 +164,9 @@ public class UI_Cook : MonoBehaviour {
     private void SetTimeAndRate()
     {
         CookingMasterData.Param cookingData = SingletonMonoBehaviour<Wrap_CookingManager>.Instance.TargetCooking;
+
+        if (cookingData == null) return;
+
         // Cooking time is truncated after scaling by TimeRate, e.g. 100 * 0.75 = 75 and 101 * 0.5
         // = 50.
         int time = (int)(SingletonMonoBehaviour<TestGameController>.Instance.Data.GetCookingTime(cookingData) * SingletonMonoBehaviour<Wrap_CookingManager>.Instance.TimeRate);
@@ -179,6 +182,8 @@ public class UI_Cook : MonoBehaviour {
         text.Format("COOKING_NUMBER", num);
 
         CookingMasterData.Param cookingData = SingletonMonoBehaviour<Wrap_CookingManager>.Instance.TargetCooking;
+
+        if (cookingData == null) return;
 
         int count = 0;
         for (int nutType = 0; nutType < cookingData.UseNutList.Count; nutType++)

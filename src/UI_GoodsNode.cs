@@ -31,12 +31,11 @@ public class UI_GoodsNode : MonoBehaviour {
 
 	private void Start() {
 		this.gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<Wrap_GoodsManager>.Instance.Index).Subscribe(x => {
-			this.selectedImage.gameObject.SetActive(this.index == x);
+			this.selectedImage.gameObject.SetActive(SingletonMonoBehaviour<OperationManager>.Instance.Operation == Operation.Controller && this.index == x);
 		}).AddTo(this.gameObject);
 
 		this.gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<OperationManager>.Instance.Operation).Subscribe(x => {
-			// The selection frame is shown only under controller operation; the index observer
-			// above shows it regardless of the input mode.
+			// The selection frame is shown only under controller operation.
 			this.selectedImage.gameObject.SetActive(x == Operation.Controller && this.index == SingletonMonoBehaviour<Wrap_GoodsManager>.Instance.Index);
 		}).AddTo(this.gameObject);
 	}

@@ -104,10 +104,8 @@ public class UI_SaveLoadSlot : MonoBehaviour
         // back to the master data stored in the save itself.
         MainMissionMasterData.Param problemMasterData = null;
 
-        if(SingletonMonoBehaviour<TitleController>.Instance != null)
+        if(SingletonMonoBehaviour<TitleController>.Instance != null && data != null)
         {
-            // data is dereferenced here before the null check below, so this branch needs a
-            // non-null save.
             problemMasterData = SingletonMonoBehaviour<TitleController>.Instance.MainMissionMasterDataList.Find(x => x.ID == data.CurrentWeeklyData.MainMissionID);
         }
         else if (data != null)

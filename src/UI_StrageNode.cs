@@ -27,7 +27,7 @@ public class UI_StrageNode : MonoBehaviour {
 
 	private void Start() {
 		this.gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<Wrap_StrageManager>.Instance.Index).Subscribe(x => {
-			this.selectedImage.gameObject.SetActive(this.index == x);
+			this.selectedImage.gameObject.SetActive(SingletonMonoBehaviour<OperationManager>.Instance.Operation == Operation.Controller && this.index == x);
 		}).AddTo(this.gameObject);
 
 		this.gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.AmountStrage()).Subscribe(x => {

@@ -125,4 +125,17 @@ public class ControlTests : EngineTest
 		dialog.ExitGame();
 		Assert.True(Application.isQuitRequested);
 	}
+
+	[Fact]
+	public void ACircleButtonAwayFromTheOriginTakesTapsInsideItsCircle()
+	{
+		var go = new GameObject("CircleButton", typeof(RectTransform));
+		go.transform.position = new Vector3(300f, 200f, 0f);
+		var button = go.AddComponent<CircleButton>();
+		GameScene.Set(button, "radius", 50f);
+		EngineHost.Step(Frame);
+
+		Assert.True(button.IsRaycastLocationValid(new Vector2(310f, 190f), null));
+		Assert.False(button.IsRaycastLocationValid(new Vector2(360f, 200f), null));
+	}
 }

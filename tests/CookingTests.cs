@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class CookingTests : EngineTest
@@ -95,5 +96,34 @@ public class CookingTests : EngineTest
 	static object Call(object target, string method, params object[] args)
 	{
 		return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+	}
+
+	[Fact]
+	public void TheCookScreenStartsWithNoRecipeAndFollowsTheHpOnceOneIsChosen()
+	{
+		var wrap = GameScene.Add<Wrap_CookingManager>(w =>
+		{
+			GameScene.Set(w, "cookingManager", cooking);
+			var desc = GameScene.Child<CookingDescWindow>(w);
+			desc.gameObject.SetActive(false);
+			GameScene.Set(w, "descWindow", GameScene.Wire(desc));
+		});
+		var serif = GameScene.Add<UI_Cook>(u =>
+		{
+			GameScene.Wire(u);
+			GameScene.Child<SwitchingText>((Image)GameScene.Get(u, "sweetsImage"));
+			var nut = GameScene.Child<Image>(u);
+			GameScene.Child<SwitchingText>(nut);
+			((List<Image>)GameScene.Get(u, "nutList")).Add(nut);
+		}).GetComponentsInChildren<SwitchingText>().Single(t => t.name == "serif");
+		serif.UseDictionary = true;
+		EngineHost.Step(Frame);
+
+		wrap.TargetCooking = Recipe(0);
+		EngineHost.Step(Frame);
+		Assert.Equal("Looks easy", serif.text);
+		data.Hp = Recipe(0).Cost;
+		EngineHost.Step(Frame);
+		Assert.Equal("Not enough stamina", serif.text);
 	}
 }

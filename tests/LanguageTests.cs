@@ -52,4 +52,18 @@ public class LanguageTests : EngineTest, IDisposable
 		Assert.Equal("{0}が来店しました", AddMasterData.GetText("VISIT"));
 		Assert.Equal("NULL", AddMasterData.GetText("NO_SUCH_KEY"));
 	}
+
+	[Fact]
+	public void ATextWithItsOwnDictionaryFormatsTheKeyItIsGiven()
+	{
+		var text = GameScene.Add<SwitchingText2ForSingle>(t =>
+		{
+			t.DictionaryBase = (Dictionary)MasterDataFiles.Load(typeof(Dictionary), "Dictionary");
+			t.UseDictionary = true;
+			t.Key = "SAVE";
+		});
+
+		text.Format("VISIT", "Usagi");
+		Assert.Equal("Usagi came to the shop", text.text);
+	}
 }

@@ -195,4 +195,35 @@ public class RoomTests : EngineTest
 		Assert.Equal(new Color(0f, 0f, 0.5f), backgrounds[0].color);
 		Assert.Equal(new Color(0f, 0f, 0.5f), backgrounds[1].color);
 	}
+
+	[Fact]
+	public void AHelpPanelClosedByAPadButtonAsThePadTakesOverEndsTheHelp()
+	{
+		GameScene.Main();
+		GameScene.Add<OperationManager>();
+		var help = GameScene.Add<HelpManager>(h =>
+		{
+			var view = new GameObject("HelpView");
+			view.transform.SetParent(h.transform, false);
+			GameScene.Set(h, "viewTop", view);
+			GameScene.Set(h, "helpPanelParent", view.transform);
+		}, new GameObject("UICanvas").transform);
+		SingletonMonoBehaviour<UIManager>.Instance.AddSelfToList((GameObject)GameScene.Get(help, "viewTop"));
+		// The panel's prefab as its asset bundle gives it, already in the loader's cache.
+		var prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		var prefab = GameScene.Child<HelpPanelView>(prefabs.transform);
+		prefab.gameObject.AddComponent<AnimationChecker>();
+		PrefabLoader.Instance.ObjectDictionary.Add("_game/prefab/help/helppanel_4a", prefab.gameObject);
+		EngineHost.Step(Frame);
+
+		help.MakeHelpPanel("4a", true);
+		EngineHost.Step(Frame);
+		help.GetComponentInChildren<AnimationChecker>().Finished();
+		Pad.ActiveDevice.Action1.SetValue(1);
+		EngineHost.Step(Frame);
+
+		Assert.False(help.IsHelp);
+		Assert.False(SingletonMonoBehaviour<PauseManager>.Instance.IsPause);
+	}
 }

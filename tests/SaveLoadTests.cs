@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class SaveLoadTests : EngineTest
@@ -141,5 +143,35 @@ public class SaveLoadTests : EngineTest
 		// the newer slot goes on top
 		Assert.StartsWith("Viewers", scores[0]);
 		Assert.StartsWith("Score", scores[1]);
+	}
+
+	[Fact]
+	public void ThePadHintsShowWhenThePadTakesOverAndTheStickPassesAnEmptyConfigSelection()
+	{
+		GameScene.Main();
+		var operation = GameScene.Add<OperationManager>();
+		new GameObject("EventSystem").AddComponent<EventSystem>();
+		var manager = GameScene.SaveLoad();
+		var window = GameScene.Wire((SaveLoadWindow)GameScene.Get(manager, "saveLoadWindow"));
+		window.ViewTop.AddComponent<CanvasGroup>();
+		GameScene.Child<SwitchingText>((Button)GameScene.Get(window, "button_Save"));
+		var select = (GameObject)GameScene.Get(window, "select");
+		for (int i = 0; i < 2; i++) GameScene.Child<Image>(select.transform);
+		for (int i = 0; i < 4; i++) GameScene.Child<Image>(((GameObject)GameScene.Get(window, "radio")).transform);
+		window.gameObject.SetActive(true);
+		EngineHost.Step(Frame);
+		Assert.False(select.activeSelf);
+
+		InControl.InputManager.ActiveDevice.LeftStick.X = 1f;
+		EngineHost.Step(Frame);
+		Assert.Equal(Operation.Controller, operation.Operation);
+		Assert.True(select.activeSelf);
+
+		// the config view with nothing selected (a click on empty space) and the stick held right
+		manager.ModeIndex = 2;
+		EngineHost.Step(Frame);
+		EventSystem.current.SetSelectedGameObject(null);
+		typeof(SaveLoadWindow).GetMethod("ControllerConfig", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
+		Assert.Equal(SingletonMonoBehaviour<AudioManager>.Instance.GetBGMVolume(), ((Slider)GameScene.Get(window, "bgmSlider")).value);
 	}
 }

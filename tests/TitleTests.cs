@@ -38,4 +38,15 @@ public class TitleTests : EngineTest
 		Run(1f);
 		Assert.True(window.Animator.GetBool("Active"));
 	}
+
+	[Fact]
+	public void AnEmptySlotOnTheTitleShowsItsNumber()
+	{
+		Title();
+		var window = (SaveLoadWindow)GameScene.Get(SingletonMonoBehaviour<SaveLoadManager>.Instance, "saveLoadWindow");
+		var slot = (UI_SaveLoadSlot)GameScene.Get(window, "slotPrefab");
+
+		Assert.True(slot.SetData(null, 3));
+		Assert.Equal("4", ((Text)GameScene.Get(slot, "numberText")).text);
+	}
 }

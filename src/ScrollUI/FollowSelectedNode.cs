@@ -68,6 +68,7 @@ namespace ScrollUI
                     // 0.5, so the top of the node meets the top of the view.
                     float diff = (itemHeight * nodeIndex) / (itemHeight * collectionCount - viewHeight);
                     scrollRect.verticalNormalizedPosition = 1.0f - diff;
+                    preIndex = nodeIndex;
                     return;
                 }
                 else if (calcResult > viewDown)
