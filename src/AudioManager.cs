@@ -182,6 +182,7 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 			Destroy(this);
 			return;
 		}
+		_bgmSource = BgmAudioSource;
 		_seSourceList = new List<AudioSource>();
 		for (int i = 0; i < SE_SOURCE_NUM; i++) {
 			_seSourceList.Add(gameObject.AddComponent<AudioSource>());
@@ -301,7 +302,6 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 	{
 		//フェードアウトフラグがtrueじゃなかったら処理をスキップ
 		if(!_isFadeOut) { return; }
-		// Uses _bgmSource, not BgmAudioSource, the source that PlayBGM drives.
 		_bgmSource.volume -= Time.deltaTime * _bgmFadeSpeedRate;
 		if(_bgmSource.volume <= 0) {
 			_bgmSource.Stop();

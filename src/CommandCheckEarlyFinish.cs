@@ -14,11 +14,9 @@ public class CommandCheckEarlyFinish : AdventureCommand
     {
         if(SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime.Day <= 20)
         {
-            // The step only ends when SetAchievement returns true; on false the scene waits here.
-            if(AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_EARLYFINISH))
-            {
-                onEnded.Invoke();
-            }
+            // The step ends whether or not SetAchievement succeeds, so the scene goes on.
+            AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_EARLYFINISH);
+            onEnded.Invoke();
         }
         else
         {

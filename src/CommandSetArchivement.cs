@@ -14,28 +14,26 @@ public class CommandSetArchivement : AdventureCommand
 
     public override void DoCommand(Action onEnded)
     {
-        // Names must match exactly, case included.
+        // Names must match exactly, case included; another name unlocks nothing.
         if (this.archivementName.Equals("ACH_PLAY_START"))
         {
-            // The step ends only when SetAchievement returns true; any other name never ends it.
-            if (AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_START))
-            {
-                onEnded.Invoke();
-            }
+            // The step ends whether or not SetAchievement succeeds, so the scene goes on.
+            AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_START);
+            onEnded.Invoke();
         }
         else if (this.archivementName.Equals("ACH_PLAY_NORMALEND"))
         {
-            if (AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_NORMALEND))
-            {
-                onEnded.Invoke();
-            }
+            AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_NORMALEND);
+            onEnded.Invoke();
         }
         else if (this.archivementName.Equals("ACH_PLAY_TRUEEND"))
         {
-            if (AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_TRUEEND))
-            {
-                onEnded.Invoke();
-            }
+            AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_TRUEEND);
+            onEnded.Invoke();
+        }
+        else
+        {
+            onEnded.Invoke();
         }
     }
 }

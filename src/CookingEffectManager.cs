@@ -43,7 +43,7 @@ public class CookingEffectManager : SingletonMonoBehaviour<CookingEffectManager>
     {
         CookingMasterData.Param param = TestMasterData.CookingMasterDataList.Find(x => x.ID == id);
         SweetsData sweetsdata = new SweetsData();
-        StartCookingEffect(param, 3, testSuccessflag, null);
+        StartCookingEffect(param, 3, testSuccessflag, () => { });
     }
 
     /*
@@ -302,9 +302,8 @@ public class CookingEffectManager : SingletonMonoBehaviour<CookingEffectManager>
             }
         }
 
-        // Integer division: with 7 nuts the angle is 360/7 = 51 degrees, so the ring is not quite
-        // closed. Zero nuts throws DivideByZeroException.
-        float NutsAngle = 360 / num;
+        // With 7 nuts the angle is 360/7, about 51.4 degrees, so the ring closes evenly.
+        float NutsAngle = 360f / num;
         for(int i=0; i<NutsPrefabList.Count; i++)
         {
             // Spreads the nuts evenly around the parent by rotation, starting from -360 degrees.

@@ -49,6 +49,8 @@ public class RainScript : MonoBehaviour
     private void EffectStart()
     {
         this.gameObject.SetActive(true);
+        // Played again, as the last clearing stopped it.
+        particleSystem.Play();
 
         //パーティクル数が規定値になったら音再生
         this.UpdateAsObservable().Where(_ => particleSystem.emission.rateOverTime.constant >= count).First()

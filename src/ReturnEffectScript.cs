@@ -59,11 +59,9 @@ public class ReturnEffectScript : MonoBehaviour
         {
             StartEffect(time, ended);
         });
-        // This step never calls ended, so the task stops here and the flash step and onEnded are
-        // not reached.
         task.Add(ended =>
         {
-
+            ended();
         });
         task.Add(ended =>
         {

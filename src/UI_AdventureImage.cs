@@ -12,6 +12,9 @@ public class UI_AdventureImage : MonoBehaviour
     [SerializeField]
     private Image image;
 
+    // The running fade-out, stopped when the next image is shown.
+    private System.IDisposable hiding;
+
     private void Start()
     {
         // Starts fully transparent so nothing shows before the first SetImage fades it in.
@@ -111,6 +114,7 @@ public class UI_AdventureImage : MonoBehaviour
     /// </summary>
     private void ShowImage()
     {
+        if (hiding != null) hiding.Dispose();
         image.gameObject.SetActive(true);
 
         float effecttime = 0.3f;
@@ -132,7 +136,7 @@ public class UI_AdventureImage : MonoBehaviour
     private void HideImage()
     {
         float effecttime = 0.3f;
-        this.UpdateAsObservable().Select(_ => Time.deltaTime).Scan((a, b) => a + b).TakeWhile(t => t <= effecttime).Subscribe(t2 =>
+        hiding = this.UpdateAsObservable().Select(_ => Time.deltaTime).Scan((a, b) => a + b).TakeWhile(t => t <= effecttime).Subscribe(t2 =>
         {
             // Alpha falls from 1 toward 0; the completion handler sets exactly 0 and then
             // deactivates the object.

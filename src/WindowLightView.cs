@@ -27,12 +27,12 @@ public class WindowLightView : MonoBehaviour
 
     public void Start()
     {
-        // Any change of total game time cancels running mask tweens before starting new colour and
-        // rotation tweens.
+        // Any change of total game time starts a new colour tween; a change of hour type also
+        // cancels running mask tweens before the new rotation starts.
         gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime.Total)
             .Subscribe(x =>
             {
-                StopTween();
+                if (SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime.HourType != preHourType) StopTween();
                 ChangeLightColor();
                 RotateMask();
             }).AddTo(gameObject);

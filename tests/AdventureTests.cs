@@ -132,17 +132,17 @@ public class AdventureTests : EngineTest
 	}
 
 	[Fact]
-	public void RainStartsAndStopsItsSpecialSoundOnASpecialSource()
+	public void RainStartsAndStopsItsParticlesAndItsSpecialSoundOnASpecialSource()
 	{
 		var controller = GameScene.Loaded();
 		var audio = SingletonMonoBehaviour<AudioManager>.Instance;
 		var rainClip = new AudioClip { name = "se_rain" };
 		((Dictionary<string, AudioClip>)GameScene.Get(audio, "_seDic")).Add(rainClip.name, rainClip);
-		GameScene.Add<RainScript>(r =>
+		var particles = GameScene.Add<RainScript>(r =>
 		{
 			GameScene.Set(r, "particleSystem", r.gameObject.AddComponent<ParticleSystem>());
 			GameScene.Set(r, "count", 45f);
-		});
+		}).GetComponent<ParticleSystem>();
 		EngineHost.Step(Frame);
 		Run(4.5f);
 
@@ -150,10 +150,37 @@ public class AdventureTests : EngineTest
 		Run(4.5f);
 		var rain = audio.GetComponents<AudioSource>().Single(s => s.clip == rainClip);
 		Assert.True(rain.isPlaying);
+		Assert.True(particles.isPlaying);
 
 		controller.Data.Weather = 0;
 		Run(4.5f);
 		Assert.False(rain.isPlaying);
 		Assert.Null(rain.clip);
+		Assert.False(particles.isPlaying);
+	}
+
+	[Fact]
+	public void AnImageShownRightAfterAnotherStaysShown()
+	{
+		GameScene.Loaded();
+		var view = (UI_AdventureImage)GameScene.Get(SingletonMonoBehaviour<AdventureManager>.Instance, "UI_AdventureImage");
+		var image = (Image)GameScene.Get(view, "image");
+		EngineHost.Step(Frame);
+
+		// Two SetImage rows of 1 s each: the second fades in while the first fades out.
+		new CommandSetImage(AdventureImage.Sweets, 100000, 0f, 0f, 1f).DoCommand(() =>
+			new CommandSetImage(AdventureImage.Sweets, 100001, 0f, 0f, 1f).DoCommand(() => { }));
+		Run(1.6f);
+		Assert.True(image.gameObject.activeSelf);
+		Assert.Equal(1f, image.color.a);
+		Assert.Equal("item_100001", image.sprite.name);
+	}
+
+	[Fact]
+	public void AnAchievementRowOfAnotherNameLetsTheScenarioGoOn()
+	{
+		bool ended = false;
+		new CommandSetArchivement(new AdventureMasterData.Param { parameter1 = "ACH_READ_SCENARIOALL" }).DoCommand(() => ended = true);
+		Assert.True(ended);
 	}
 }

@@ -195,4 +195,28 @@ public class RoomTests : EngineTest
 		Assert.Equal(new Color(0f, 0f, 0.5f), backgrounds[0].color);
 		Assert.Equal(new Color(0f, 0f, 0.5f), backgrounds[1].color);
 	}
+
+	[Fact]
+	public void TheWindowMasksFinishTurningWhenTimePassesAgainWithinTheHourType()
+	{
+		var data = GameScene.Loaded().Data;
+		data.GameTime.SetTime(1, 8, 0);
+		var view = GameScene.Add<WindowLightView>(w =>
+		{
+			w.lightSprite = GameScene.Child<SpriteRenderer>(w);
+			w.rightMask = new GameObject("Right");
+			w.leftMask = new GameObject("Left");
+			w.subRightMask = new GameObject("SubRight");
+			w.subLeftMask = new GameObject("SubLeft");
+		});
+		Run(0.1f);
+
+		// Morning to evening turns the masks over 2 s; more time passes halfway through.
+		data.AddTime(8 * 60);
+		Run(0.5f);
+		data.AddTime(10);
+		Run(2f);
+		Assert.Equal(13.333f, view.rightMask.transform.eulerAngles.z, 2);
+		Assert.Equal(360f - 13.333f, view.leftMask.transform.eulerAngles.z, 2);
+	}
 }

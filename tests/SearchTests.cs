@@ -127,4 +127,30 @@ public class SearchTests : EngineTest
 		Assert.True(SingletonMonoBehaviour<AdventureManager>.Instance.IsAdventure);
 		Assert.True(PlayerPrefs.HasKey(TestGameData.TRUEEND_KEY));
 	}
+
+	[Fact]
+	public void TheReturnEffectDarkensBurstsBrightensAndEnds()
+	{
+		ParticleSystem bomb = null;
+		SpriteRenderer mask = null;
+		var effect = GameScene.Add<ReturnEffectScript>(r =>
+		{
+			GameScene.Set(r, "mask", mask = GameScene.Child<SpriteRenderer>(r, "Mask"));
+			GameScene.Set(r, "effectStagePanel", GameScene.Child<SpriteRenderer>(r, "Panel"));
+			GameScene.Set(r, "particleList", new List<ParticleSystem> { GameScene.Child<ParticleSystem>(r) });
+			GameScene.Set(r, "bombParticle", bomb = GameScene.Child<ParticleSystem>(r, "Bomb"));
+			bomb.gameObject.AddComponent<ParticleChecker>();
+		});
+		EngineHost.Step(Frame);
+		bool ended = false;
+		effect.Show(0, () => ended = true);
+		Run(2.5f);
+		Assert.Equal(1f, mask.color.a);
+
+		// The burst has played out, as its particle system would report.
+		bomb.GetComponent<ParticleChecker>().OnParticleSystemStopped();
+		Run(3.6f);
+		Assert.True(ended);
+		Assert.False(mask.gameObject.activeSelf);
+	}
 }

@@ -29,4 +29,24 @@ public class VolumeTests : EngineTest
 		Assert.Equal(0.8f, audio.GetBGMVolume());
 		Assert.Equal(0.3f, audio.GetSEVolume());
 	}
+
+	[Fact]
+	public void FadingTheMusicOutStopsItAndRestoresTheSavedVolume()
+	{
+		GameScene.Main();
+		var audio = SingletonMonoBehaviour<AudioManager>.Instance;
+		var bgm = (AudioSource)GameScene.Get(audio, "BgmAudioSource");
+		audio.AudioDictionary.Add("_game/audio/bgm/" + AudioManager.BGM_PLAY.ToLower(), new AudioClip { name = AudioManager.BGM_PLAY });
+		audio.PlayBGM(AudioManager.BGM_PLAY);
+		Run(1f);
+		Assert.True(bgm.isPlaying);
+
+		audio.FadeOutBGM();
+		Run(1f);
+		Assert.True(bgm.isPlaying);
+		Assert.True(bgm.volume < 0.5f);
+		Run(1f);
+		Assert.False(bgm.isPlaying);
+		Assert.Equal(0.5f, bgm.volume);
+	}
 }
