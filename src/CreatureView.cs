@@ -210,11 +210,13 @@ public class CreatureView : MonoBehaviour,IDropHandler
 			return;
 		}
 		// A wandering creature no longer in the guest list leaves, except in states already tied
-		// to a request, scene or departure, or during the tutorial.
+		// to a request, scene or departure, or during the tutorial; one crossing a door leaves once
+		// it is through.
 		if (State != CreatureState.Request &&
 			State != CreatureState.RequestEnd &&
             State != CreatureState.Adventure &&
 			State != CreatureState.ReturnHome &&
+			State != CreatureState.OpenDoor &&
 			(!SingletonMonoBehaviour<TestGameController>.Instance.Data.GuestList.Contains(this.CreatureData)) &&
 			(!SingletonMonoBehaviour<AdventureManager>.Instance.IsTutorial))
 		{
@@ -562,9 +564,9 @@ public class CreatureView : MonoBehaviour,IDropHandler
 				{
 					if (SingletonMonoBehaviour<AdventureManager>.Instance.IsThreeTimesEat)
 					{
+						State = CreatureState.Adventure;
 						if (tutorialEatCount >= 3)
 	                    {
-							State = CreatureState.Adventure;
 	                        SingletonMonoBehaviour<AdventureManager>.Instance.NextTutorial();
 						}
 	                }
@@ -937,13 +939,16 @@ public class CreatureView : MonoBehaviour,IDropHandler
 				Possibles.Add(door);
 			}
 		}
-		// Possibles is never null, so this always runs; with no matching open door, Range(0, 0)
-		// returns 0 and indexing the empty list throws.
-		if (Possibles != null)
+		// With no matching open door the creature keeps wandering instead of moving rooms.
+		if (Possibles.Count > 0)
 		{
 			var num = Random.Range(0, Possibles.Count);
 			targetDoor = Possibles[num].gameObject;
 			Possibles.Clear();
+		}
+		else
+		{
+			State = CreatureState.Move;
 		}
 
 	}
@@ -1165,13 +1170,12 @@ public class CreatureView : MonoBehaviour,IDropHandler
             return;
 
 
-		if (State == CreatureState.Eat || State == CreatureState.ReturnHome ||State==CreatureState.Reaction)
+		if (State == CreatureState.Eat || State == CreatureState.ReturnHome ||State==CreatureState.Reaction || State == CreatureState.Request)
 		{
 			return;
 		}
 
 		EatFood(sweetsobj.SweetsData);
-		// The sweet leaves the bag even if EatFood returned early for a Request creature.
 		SingletonMonoBehaviour<TestGameController>.Instance.Data.DeleteBag(sweetsobj.Index);
 
 		if (SingletonMonoBehaviour<AdventureManager>.Instance.IsTutorial)
@@ -1313,7 +1317,7 @@ public class CreatureView : MonoBehaviour,IDropHandler
 						var num = Mathf.Abs(item.transform.localScale.x);
 						scale.x = this.transform.localScale.x < 0 ? (num * -1) : num;
 						item.transform.localScale = scale;
-						item.ShowHide(isTarget);
+						item.ShowHide(false);
 					}
 				}
 			}

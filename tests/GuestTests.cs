@@ -1,6 +1,8 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class GuestTests : EngineTest
@@ -167,5 +169,84 @@ public class GuestTests : EngineTest
 		Assert.EndsWith("Puni went home", data.LogList.Last());
 		Run(2.1f);
 		Assert.True(view == null);
+	}
+
+	[Fact]
+	public void InTheThreeSweetsTutorialStepTheGuestTakesASweetAfterEachReaction()
+	{
+		var data = GameScene.Loaded().Data;
+		var adventure = SingletonMonoBehaviour<AdventureManager>.Instance;
+		var guest = new CreatureData { ID = 401000 };
+		var view = Creature(guest);
+		view.SetData(guest, CreatureState.Adventure); // placed by the tutorial's scene
+		EngineHost.Step(Frame);
+		// Tutorial step 15 (the three-sweets rule), as StartTutorial(15) sets it.
+		GameScene.Set(adventure, "tutorialNumber", 15);
+		GameScene.Set(adventure, "<IsTutorial>k__BackingField", true);
+		var item = new GameObject("Sweets");
+		item.AddComponent<Image>();
+		item.AddComponent<Wrap_SweetsObjects>().SetParam(0, SweetsObject.SweetsObjectState.BAG);
+
+		for (int i = 0; i < 2; i++)
+		{
+			data.BagList[0] = new SweetsData(TestMasterData.CookingMasterDataList[2], 1);
+			view.OnDrop(new PointerEventData(null) { pointerDrag = item });
+			Assert.Equal(CreatureState.Reaction, view.State);
+			Assert.Equal(new SweetsData().ID, data.BagList[0].ID);
+			view.GetComponent<AnimationChecker>().Finished();
+			view.GetComponentInChildren<SplitView>().GetComponent<AnimationChecker>().Finished();
+			Run(0.9f);
+			Assert.Equal(CreatureState.Adventure, view.State);
+		}
+	}
+
+	/// <summary>A door of the given room, its animator and animation checker, linked by number 1.</summary>
+	static DoorView Door(RoomType room, float x)
+	{
+		return GameScene.Add<DoorView>(d =>
+		{
+			d.gameObject.AddComponent<Animator>();
+			d.gameObject.AddComponent<AnimationChecker>();
+			d.DoorType = DoorType.Left;
+			d.RoomType = room;
+			d.MoveLinkNumber = 1;
+			d.MovePoint = new GameObject("MovePoint");
+			d.LinkObject = new GameObject("LinkObject");
+			d.transform.position = new Vector3(x, 0f, 0f);
+		});
+	}
+
+	[Fact]
+	public void AGuestThatMayMoveRoomsWalksOnWithNoDoorAndLeavesOnceAfterCrossingOne()
+	{
+		var data = GameScene.Loaded().Data;
+		ShopScene.RobotAndLog();
+		var guest = new CreatureData { ID = 401000 };
+		data.AddGuest(guest);
+		var view = Creature(guest);
+		view.GetComponentInChildren<SplitView>(true).MoveSpeed = 1f;
+		EngineHost.Step(Frame);
+
+		// No door in the shop: the roll of MoveRoom gives way to walking.
+		view.State = CreatureState.MoveRoom;
+		var start = view.transform.position;
+		Run(0.1f);
+		Assert.Equal(CreatureState.Move, view.State);
+		Assert.NotEqual(start, view.transform.position);
+
+		Door(RoomType.Shop, 3f);
+		Door(RoomType.Restaurant, 30f);
+		EngineHost.Step(Frame);
+		view.State = CreatureState.MoveRoom;
+		EngineHost.Step(Frame);
+		view.MoveRoom(null);                               // the door's trigger is reached
+		data.GuestList.Remove(guest);                      // meanwhile the guest's time is up
+		Run(0.5f);
+		view.GetComponent<AnimationChecker>().Finished();  // the open-door clip ends
+		Run(1.1f);
+		Assert.Equal(RoomType.Restaurant, guest.NowRoom);
+		EngineHost.Step(Frame);
+		Assert.Equal(CreatureState.ReturnHome, view.State);
+		Assert.Single(data.LogList, l => l.EndsWith("Puni went home"));
 	}
 }
