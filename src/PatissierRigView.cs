@@ -25,9 +25,10 @@ public class PatissierRigView : MonoBehaviour {
     /// </summary>
     void Start() {
         // The level-up effect only plays for levels above 1, so the first value seen at level 1
-        // does nothing. Any later change that leaves the level above 1 replays it.
+        // does nothing, and not while a save is applied, so a loaded level above 1 does nothing
+        // either. Any later change that leaves the level above 1 replays it.
         this.gameObject.ObserveEveryValueChanged(x => SingletonMonoBehaviour<TestGameController>.Instance.Data.CookingLv)
-            .Where(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.CookingLv > 1)
+            .Where(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.CookingLv > 1 && !SingletonMonoBehaviour<TestGameController>.Instance.IsLoading)
             .Subscribe(x => CookingLvUp())
             .AddTo(this.gameObject);
 
@@ -199,9 +200,9 @@ public class PatissierRigView : MonoBehaviour {
 
         // アニメーションを実行する
         Animator anim = this.GetComponent<Animator>();
-        // All parameters are cleared first so that only the requested reaction animation stays on.
+        // All bool parameters are cleared first so that only the requested reaction animation stays on.
         foreach(AnimatorControllerParameter param in anim.parameters) {
-            anim.SetBool(param.name, false);
+            if(param.type == AnimatorControllerParameterType.Bool) anim.SetBool(param.name, false);
         }
         anim.SetBool(animationName, true);
 
@@ -298,9 +299,9 @@ public class PatissierRigView : MonoBehaviour {
             // The flag is only cleared from this handler, so if the joy prefab never reports that
             // it has finished, health faces stay blocked.
             gameObject.GetComponent<AnimationChecker>().FinishedAction = () => {
+                SingletonMonoBehaviour<PatissierManager>.Instance.NowLevelUp = false;
                 ChangeFace();
                 Destroy(gameObject);
-                SingletonMonoBehaviour<PatissierManager>.Instance.NowLevelUp = false;
             };
         };
         PrefabLoader.Instance.LoadPrefab(effect, "_game/prefab/faceeffect/", "joy", null, completeEvent);

@@ -99,11 +99,13 @@ public class RobotRigView : MonoBehaviour
 
         
         var animator = GetComponent<Animator>();
-        // Every parameter is cleared first so only the new reaction's bool is true; SetBool is
-        // called on all parameters here, not only bool ones.
+        // Every bool parameter is cleared first so only the new reaction's bool is true.
         foreach (var p in animator.parameters)
         {
-            animator.SetBool(p.name, false);
+            if (p.type == AnimatorControllerParameterType.Bool)
+            {
+                animator.SetBool(p.name, false);
+            }
         }
 
         animator.SetBool(animationName, true);
