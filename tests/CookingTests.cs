@@ -75,10 +75,7 @@ public class CookingTests : EngineTest
 	[Fact]
 	public void ARecipeIsAnnouncedAsNewWhenItsTriggerCountIsReached()
 	{
-		var wrap = GameScene.Add<Wrap_CookingManager>(w => GameScene.Set(w, "cookingManager", cooking));
-		wrap.TargetCooking = Recipe(0);
-		GameScene.Set(wrap, "resultSweets", new SweetsData(Recipe(0), 1));
-		data.CookCountList[0] = 2;
+		var wrap = NutCookieCookedTwice();
 
 		Assert.Equal(new[] { 100002 }, CookOnce(wrap, 2).Select(r => r.ID));
 		Assert.Equal(3, data.CookCountList[0]);
@@ -88,16 +85,23 @@ public class CookingTests : EngineTest
 	[Fact]
 	public void ARecipeUnlockedByItsTriggerAndByTheLevelTheCookGaveIsAnnouncedOnce()
 	{
-		var wrap = GameScene.Add<Wrap_CookingManager>(w => GameScene.Set(w, "cookingManager", cooking));
-		wrap.TargetCooking = Recipe(0);
-		GameScene.Set(wrap, "resultSweets", new SweetsData(Recipe(0), 1));
-		data.CookCountList[0] = 2;
+		var wrap = NutCookieCookedTwice();
 		// The berry cake 30 levels above the cook: rate 0 until this cook's 2 exp bring level 3.
 		Recipe(2).Level = 32;
 		data.CookingExp = 28;
 		Assert.Equal(0f, data.GetCookingRate(Recipe(2)));
 
 		Assert.Equal(new[] { 100002 }, CookOnce(wrap, 2).Select(r => r.ID));
+	}
+
+	/// <summary>The cooking manager about to end a cook of the nut cookie, already cooked twice.</summary>
+	Wrap_CookingManager NutCookieCookedTwice()
+	{
+		var wrap = GameScene.Add<Wrap_CookingManager>(w => GameScene.Set(w, "cookingManager", cooking));
+		wrap.TargetCooking = Recipe(0);
+		GameScene.Set(wrap, "resultSweets", new SweetsData(Recipe(0), 1));
+		data.CookCountList[0] = 2;
+		return wrap;
 	}
 
 	/// <summary>The end of a cook as the effect's finish calls it: pay, count, then the new-recipe check.</summary>

@@ -38,6 +38,16 @@ public class RoomTests : EngineTest
 		});
 	}
 
+	/// <summary>A help panel's prefab (not here) in the loader's cache, as its asset bundle gives it.</summary>
+	static void HelpPanelPrefab(string name)
+	{
+		var prefabs = new GameObject("Prefabs");
+		prefabs.SetActive(false);
+		var prefab = GameScene.Child<HelpPanelView>(prefabs.transform, "helppanel_" + name);
+		prefab.gameObject.AddComponent<AnimationChecker>();
+		PrefabLoader.Instance.ObjectDictionary.Add("_game/prefab/help/helppanel_" + name, prefab.gameObject);
+	}
+
 	/// <summary>
 	/// The patissier (its prefab's nav agent and three rigs) standing at the bed, with what its
 	/// update reads: the five rooms as LoadAllRoom adds them (tagged Room, each with its virtual
@@ -202,11 +212,7 @@ public class RoomTests : EngineTest
 		GameScene.Loaded();
 		var help = Help();
 		var pause = SingletonMonoBehaviour<PauseManager>.Instance;
-		// The help panel's prefab (not here), kept inactive as the loader's cache would hold it.
-		var prefab = new GameObject("helppanel_0");
-		prefab.SetActive(false);
-		prefab.AddComponent<HelpPanelView>();
-		PrefabLoader.Instance.ObjectDictionary["_game/prefab/help/helppanel_0"] = prefab;
+		HelpPanelPrefab("0");
 		EngineHost.Step(Frame);
 
 		help.MakeHelpPanel("0");
@@ -256,12 +262,7 @@ public class RoomTests : EngineTest
 			GameScene.Set(h, "helpPanelParent", view.transform);
 		}, new GameObject("UICanvas").transform);
 		SingletonMonoBehaviour<UIManager>.Instance.AddSelfToList((GameObject)GameScene.Get(help, "viewTop"));
-		// The panel's prefab as its asset bundle gives it, already in the loader's cache.
-		var prefabs = new GameObject("Prefabs");
-		prefabs.SetActive(false);
-		var prefab = GameScene.Child<HelpPanelView>(prefabs.transform);
-		prefab.gameObject.AddComponent<AnimationChecker>();
-		PrefabLoader.Instance.ObjectDictionary.Add("_game/prefab/help/helppanel_4a", prefab.gameObject);
+		HelpPanelPrefab("4a");
 		EngineHost.Step(Frame);
 
 		help.MakeHelpPanel("4a", true);
