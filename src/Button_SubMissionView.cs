@@ -21,7 +21,7 @@ public class Button_SubMissionView : MonoBehaviour
 
     private void CheckEventMark()
     {
-        // A count increase raises the mark, but line 851 overwrites the flag straight away, so
+        // A count increase raises the mark, but the last assignment overwrites the flag at once, so
         // only IsRemainingEvent decides what is shown.
         if (preMissionCount < TestGameController.Instance.Data.MissionList.Count)
         {
