@@ -179,15 +179,13 @@ public class SaveLoadWindow : MonoBehaviour
 
         if (Button_AddSlot.gameObject.activeSelf)
         {
-            var b = Button_AddSlot.gameObject.activeSelf;
             action.SetData(OperationIcon.Button_X, "SAVE_NEW");
-            action.gameObject.SetActive(b);
+            action.gameObject.SetActive(Button_AddSlot.gameObject.activeSelf);
         }
         else if (Button_NewGame.gameObject.activeSelf)
         {
-            var b = Button_NewGame.gameObject.activeSelf;
             action.SetData(OperationIcon.Button_X, "NEW_GAME");
-            action.gameObject.SetActive(b);
+            action.gameObject.SetActive(Button_NewGame.gameObject.activeSelf);
         }
     }
 
@@ -336,7 +334,7 @@ public class SaveLoadWindow : MonoBehaviour
                 // A raw axis of -1 (down) gives +1, and +1 (up) gives -1, so pressing down moves
                 // the slot index forward by one. CeilToInt of the absolute value makes any
                 // non-zero tilt count as a full step.
-                int value = (int)Mathf.CeilToInt(Mathf.Abs(axisY)) * (axisY < 0 ? 1 : -1);
+                int value = Mathf.CeilToInt(Mathf.Abs(axisY)) * (axisY < 0 ? 1 : -1);
                 SingletonMonoBehaviour<SaveLoadManager>.Instance.ChangeSlotIndex(value);
 
                 // While the coroutine exists, this step is locked until the coroutine releases it.
@@ -679,13 +677,13 @@ public class SaveLoadWindow : MonoBehaviour
         // contiguous.
         for (int i = 20; i >= 0; i--)
         {
-            var blocks = TestGameController.LoadData<TestGameData>(i);
-            if (blocks == null)
+            var saveData = TestGameController.LoadData<TestGameData>(i);
+            if (saveData == null)
             {
                 continue;
             }
             var obj = Instantiate(slotPrefab, slotContent);
-            obj.SetData(blocks, i);
+            obj.SetData(saveData, i);
             obj.gameObject.SetActive(true);
         }
     }
@@ -701,12 +699,12 @@ public class SaveLoadWindow : MonoBehaviour
         // descending order built by MakeSlot. The slot is placed before its data is checked, so if
         // the load returns null an empty, inactive slot stays in the content.
         slot.transform.SetSiblingIndex(TestGameController.GetSaveDataCount() - index - 1);
-        var blocks = TestGameController.LoadData<TestGameData>(index);
-        if (blocks == null)
+        var saveData = TestGameController.LoadData<TestGameData>(index);
+        if (saveData == null)
         {
             return;
         }
-        slot.SetData(blocks, index);
+        slot.SetData(saveData, index);
         slot.gameObject.SetActive(true);
         SetNodeIndex();
     }
@@ -724,12 +722,12 @@ public class SaveLoadWindow : MonoBehaviour
         {
             return;
         }
-        var blocks = TestGameController.LoadData<TestGameData>(slotIndex);
-        if (blocks == null)
+        var saveData = TestGameController.LoadData<TestGameData>(slotIndex);
+        if (saveData == null)
         {
             return;
         }
-        slot.GetComponent<UI_SaveLoadSlot>().SetData(blocks, slotIndex);
+        slot.GetComponent<UI_SaveLoadSlot>().SetData(saveData, slotIndex);
         SetNodeIndex();
     }
 
