@@ -628,7 +628,7 @@ public class SearchSpotWindow : MonoBehaviour
         // Tools are the four consecutive item IDs starting at 200008.
         for (int i = 0; i < 4; i++)
         {
-            if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(200008 + i))
+            if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(ItemData.SEARCHTOOL + i))
             {
                 count++;
             }

@@ -82,7 +82,7 @@ public class UI_SearchCommand : MonoBehaviour
         int result = 0;
         for (int i = 0; i < 4; i++)
         {
-            if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(200008 + i))
+            if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(ItemData.SEARCHTOOL + i))
             {
                 result += 1;
             }
