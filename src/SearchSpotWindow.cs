@@ -846,7 +846,7 @@ public class SearchSpotWindow : MonoBehaviour
     {
         PointerEventData pointerEvent = (PointerEventData)data;
         //左クリック
-        if (pointerEvent.pointerId == -1)
+        if (pointerEvent.pointerId == (int)PointId.Mouse)
         {
             //開始処理
             StartSearching();

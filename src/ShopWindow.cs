@@ -366,7 +366,7 @@ public class ShopWindow : MonoBehaviour {
     public void OnPointClick(BaseEventData data) {
         PointerEventData p = (PointerEventData)data;
         // Pointer id -1 is the left mouse button, so only a left click buys.
-        if (p.pointerId == -1)
+        if (p.pointerId == (int)PointId.Mouse)
         {
             BuyItem();
         }

@@ -531,7 +531,7 @@ public class SubMissionWindow : MonoBehaviour {
         var pointerId = pointerData.pointerId;
         // Pointer id -1 is the left mouse button in Unity's input module, so only left clicks
         // complete.
-        if (pointerId == -1) {
+        if (pointerId == (int)PointId.Mouse) {
             this.MissionComplete();
         }
     }
