@@ -161,11 +161,11 @@ public class StrageWindow : MonoBehaviour {
     /// </summary>
     private void ControllerSelectStrage() {
         //左右を押したなら
-        bool isPushVertical = false;
+        bool isPushHorizontal = false;
 
         float horizontal = InputManager.HorizontalRaw();
         if (horizontal != 0) {
-            isPushVertical = true;
+            isPushHorizontal = true;
             //長押し判定用コルーチンを開始
             if (pressCorutine[0] == null) {
                 pressCorutine[0] = StartCoroutine(LongPushCoroutine(0));
@@ -191,7 +191,7 @@ public class StrageWindow : MonoBehaviour {
 
         //上下を押したなら
         float vertical = InputManager.VerticalRaw();
-        if (!isPushVertical && vertical != 0) {
+        if (!isPushHorizontal && vertical != 0) {
             //長押し判定用コルーチンを開始
             if (pressCorutine[1] == null) {
                 pressCorutine[1] = StartCoroutine(LongPushCoroutine(1));
