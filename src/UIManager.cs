@@ -143,9 +143,7 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
 
         // SiblingIndexが最大なものを出す
         int maxIndex = aliveList.Max(obj => obj.transform.parent.parent.transform.GetSiblingIndex());
-        GameObject tmp = aliveList.Find(obj => maxIndex == obj.transform.parent.parent.transform.GetSiblingIndex());
-
-        return tmp;
+        return aliveList.Find(obj => maxIndex == obj.transform.parent.parent.transform.GetSiblingIndex());
     }
 
     public void RemoveSelfForList(GameObject deleteObj)
