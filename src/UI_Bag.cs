@@ -40,12 +40,12 @@ public class UI_Bag : MonoBehaviour
 
             if(sData.ID > 0 && Cell.GetItem() == null)
             {
-                SweetsObject t = SingletonMonoBehaviour<BagManager>.Instance.CreateSweetsItem();
+                SweetsObject item = SingletonMonoBehaviour<BagManager>.Instance.CreateSweetsItem();
 
-                t.SetParam(Index, SweetsObject.SweetsObjectState.BAG);
+                item.SetParam(Index, SweetsObject.SweetsObjectState.BAG);
 
-                t.transform.SetParent(Cell.transform, false);
-                t.gameObject.SetActive(true);
+                item.transform.SetParent(Cell.transform, false);
+                item.gameObject.SetActive(true);
 
                 // The cell is told about its new child only after the parenting and activation, so
                 // that it sees the item.

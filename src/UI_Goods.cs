@@ -56,12 +56,12 @@ public class UI_Goods : MonoBehaviour
         // less clears it.
         if ( sData.ID > 0 && Cell.GetItem() == null)
         {
-            SweetsObject t = SingletonMonoBehaviour<BagManager>.Instance.CreateSweetsItem();
+            SweetsObject item = SingletonMonoBehaviour<BagManager>.Instance.CreateSweetsItem();
 
-            t.SetParam(Index, SweetsObject.SweetsObjectState.SHOP);
+            item.SetParam(Index, SweetsObject.SweetsObjectState.SHOP);
 
-            t.transform.SetParent(Cell.transform, false);
-            t.gameObject.SetActive(true);
+            item.transform.SetParent(Cell.transform, false);
+            item.gameObject.SetActive(true);
 
             Cell.UpdateMyItem();
             Cell.UpdateBackgroundState();
