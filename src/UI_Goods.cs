@@ -41,7 +41,7 @@ public class UI_Goods : MonoBehaviour
         SweetsData sData = data.GoodsList[Index];
 
         // The coin button is shown only for this one goods ID.
-        Button.gameObject.SetActive( sData.ID == 100070 );
+        Button.gameObject.SetActive( sData.ID == TestGameData.COIN_ID );
 
         // The price text is rewritten only when the price changes, to avoid rebuilding the string
         // every frame.

@@ -55,7 +55,7 @@ public class UI_GoodsNode : MonoBehaviour {
 		SweetsData _data = data.GoodsList[this.index];
 
 		// コインボタン有効化.
-		this.Button.gameObject.SetActive(_data.ID == 100070);
+		this.Button.gameObject.SetActive(_data.ID == TestGameData.COIN_ID);
 
 		// テキスト値変更.
 		if (this.currentPrice != _data.Price) {
