@@ -148,13 +148,13 @@ public class UI_Cook : MonoBehaviour {
         }
 
         int count = 0;
-        for (int nutType = 0; nutType < cookingData.UseCookwareList.Count; nutType++)
+        for (int cookwareType = 0; cookwareType < cookingData.UseCookwareList.Count; cookwareType++)
         {
             // Cookware slots fill in the same front-packed order as ingredients.
-            if (cookingData.UseCookwareList[nutType] >= 1)
+            if (cookingData.UseCookwareList[cookwareType] >= 1)
             {
                 // ここで調理器具画像を取得
-                cookwareList[count].sprite = AddMasterData.GetCookwareSprite(nutType);
+                cookwareList[count].sprite = AddMasterData.GetCookwareSprite(cookwareType);
                 cookwareList[count].color = new Color(1f, 1f, 1f, 1f);
                 count++;
             }
