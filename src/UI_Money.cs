@@ -9,10 +9,10 @@ public class UI_Money : MonoBehaviour
     {
         this.gameObject.ObserveEveryValueChanged(_=> SingletonMonoBehaviour<TestGameController>.Instance.Data.Money).Subscribe(x=>
         {
-            int test = SingletonMonoBehaviour<TestGameController>.Instance.Data.Money;
+            int money = SingletonMonoBehaviour<TestGameController>.Instance.Data.Money;
 
             // Shown with at least four digits, so 42 reads 0042.
-            Money.text = string.Format("お金：{0:0000}", test);
+            Money.text = string.Format("お金：{0:0000}", money);
         }).AddTo(gameObject);
     }
 }
