@@ -11,7 +11,7 @@ public class UI_ShopValue : MonoBehaviour
     private void Start()
     {
         gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.ShopValue)
-            .Subscribe((System.Action<int>)delegate (int x)
+            .Subscribe(delegate (int x)
             {
                 int num = SingletonMonoBehaviour<TestGameController>.Instance.Data.ShopValue;
                 // Pads to at least four digits, so 42 shows as "0042". Larger values show in full.

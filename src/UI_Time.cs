@@ -13,7 +13,7 @@ public class UI_Time : MonoBehaviour
     {
         // Both labels refresh only when Total changes, not every frame.
         gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime.Total)
-            .Subscribe((System.Action<int>)delegate (int _)
+            .Subscribe(delegate (int _)
             {
                 GameTime gameTime = SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime;
                 // Day counts from zero, so day 0 shows as "1日目".
