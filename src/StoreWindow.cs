@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Storage screen: moves goods with gamepad selection and repeat, or with mouse and keyboard
+/// Shop shelf screen: moves goods with gamepad selection and repeat, or with mouse and keyboard
 /// shortcuts. In the tutorial only the OK action, used to replace goods, is available.
 /// </summary>
 public class StoreWindow : MonoBehaviour {

@@ -21,7 +21,7 @@ public class UI_BagNode : MonoBehaviour {
     // Use this for initialization
     void Awake () {
         // A node's slot number is its position among its siblings, so reordering the nodes in the
-        // hierarchy changes which save slot each one shows.
+        // hierarchy changes which bag slot each one shows.
         index = transform.GetSiblingIndex();
     }
 
