@@ -628,7 +628,7 @@ public class SearchSpotWindow : MonoBehaviour
         // Tools are the four consecutive item IDs starting at 200008.
         for (int i = 0; i < 4; i++)
         {
-            if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(200008 + i))
+            if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(ItemData.SEARCHTOOL + i))
             {
                 count++;
             }
@@ -846,7 +846,7 @@ public class SearchSpotWindow : MonoBehaviour
     {
         PointerEventData pointerEvent = (PointerEventData)data;
         //左クリック
-        if (pointerEvent.pointerId == -1)
+        if (pointerEvent.pointerId == (int)PointId.Mouse)
         {
             //開始処理
             StartSearching();

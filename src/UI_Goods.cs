@@ -41,7 +41,7 @@ public class UI_Goods : MonoBehaviour
         SweetsData sData = data.GoodsList[Index];
 
         // The coin button is shown only for this one goods ID.
-        Button.gameObject.SetActive( sData.ID == 100070 );
+        Button.gameObject.SetActive( sData.ID == TestGameData.COIN_ID );
 
         // The price text is rewritten only when the price changes, to avoid rebuilding the string
         // every frame.
@@ -56,12 +56,12 @@ public class UI_Goods : MonoBehaviour
         // less clears it.
         if ( sData.ID > 0 && Cell.GetItem() == null)
         {
-            SweetsObject t = SingletonMonoBehaviour<BagManager>.Instance.CreateSweetsItem();
+            SweetsObject item = SingletonMonoBehaviour<BagManager>.Instance.CreateSweetsItem();
 
-            t.SetParam(Index, SweetsObject.SweetsObjectState.SHOP);
+            item.SetParam(Index, SweetsObject.SweetsObjectState.SHOP);
 
-            t.transform.SetParent(Cell.transform, false);
-            t.gameObject.SetActive(true);
+            item.transform.SetParent(Cell.transform, false);
+            item.gameObject.SetActive(true);
 
             Cell.UpdateMyItem();
             Cell.UpdateBackgroundState();
