@@ -15,10 +15,10 @@ public class BagManager : SingletonMonoBehaviour<BagManager>
     /// </summary>
     private void Awake()
     {
-        UI_Bag[] iTEM_BAGs = ViewTop.GetComponentsInChildren<UI_Bag>();
-        for (int i = 0; i < iTEM_BAGs.Length; i++)
+        UI_Bag[] bags = ViewTop.GetComponentsInChildren<UI_Bag>();
+        for (int i = 0; i < bags.Length; i++)
         {
-            ItemList.Add(iTEM_BAGs[i]);
+            ItemList.Add(bags[i]);
         }
     }
 
