@@ -42,19 +42,19 @@ public class CookingManager : SingletonMonoBehaviour<CookingManager>
     /// </summary>
     public void ActCooking(int index, int num)
     {
-        var nut = TestMasterData.CookingMasterDataList[index];
+        var cookingData = TestMasterData.CookingMasterDataList[index];
 
         // 料理の前払いデータ
-        PayCost(nut, num);
+        PayCost(cookingData, num);
         // 料理した結果
-        var sweets = Cook(nut, num);
+        var sweets = Cook(cookingData, num);
         // 結果を格納
-        AddBag(sweets, nut, num);
+        AddBag(sweets, cookingData, num);
         // 経験値を取得
-        GetExp(nut, sweets);
+        GetExp(cookingData, sweets);
 
         // メッセージを表示
-        SendMessage(nut, sweets, num);
+        SendMessage(cookingData, sweets, num);
 
         // Runs last so the stamina check sees the cost already deducted.
         SingletonMonoBehaviour<TestGameController>.Instance.CheckHp();
@@ -123,8 +123,7 @@ public class CookingManager : SingletonMonoBehaviour<CookingManager>
         if (CanCooking(cookingData))
         {
             // The returned sweets only marks success; AddBag adds its own copies.
-            var sweetsData = new SweetsData(cookingData, 1);
-            return sweetsData;
+            return new SweetsData(cookingData, 1);
         }
         return null;
     }
