@@ -61,7 +61,7 @@ public class CreatureData {
         float preFavorite = 0;
         foreach (SweetsData sweets in data.GoodsList) {
             // IDs of zero or below and the two listed IDs are never bought.
-            if (sweets.ID <= 0 || sweets.ID == 100070 || sweets.ID == 199998) {
+            if (sweets.ID <= 0 || sweets.ID == TestGameData.COIN_ID || sweets.ID == TestGameData.DUST_ID) {
                 continue;
             }
             // Picks the goods with the highest favour; on a tie the first one listed wins, and if

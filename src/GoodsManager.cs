@@ -34,7 +34,7 @@ public class GoodsManager : SingletonMonoBehaviour<GoodsManager>
         {
             // Moves bag items to the shelf while the shelf holds fewer than 16; emptied bag slots
             // become blank SweetsData.
-            if (gameData.BagList[i].ID > 0 && gameData.CountGoods() < 16)
+            if (gameData.BagList[i].ID > 0 && gameData.CountGoods() < TestGameData.MAX_GOODS)
             {
                 gameData.AddGoods(gameData.BagList[i]);
                 gameData.BagList[i] = new SweetsData();
@@ -49,8 +49,8 @@ public class GoodsManager : SingletonMonoBehaviour<GoodsManager>
         {
             // ID 100070 is left on the shelf, and moving stops once the bag holds 10.
             if (gameData.GoodsList[i].ID > 0 &&
-                gameData.GoodsList[i].ID != 100070 &&
-                gameData.CountBag() < 10)
+                gameData.GoodsList[i].ID != TestGameData.COIN_ID &&
+                gameData.CountBag() < TestGameData.MAX_BAG)
             {
                 gameData.AddBag(gameData.GoodsList[i]);
                 gameData.GoodsList[i] = new SweetsData();
@@ -65,7 +65,7 @@ public class GoodsManager : SingletonMonoBehaviour<GoodsManager>
         {
             var goods = SingletonMonoBehaviour<TestGameController>.Instance.Data.GoodsList[i];
             // Clears only shelf entries with ID 199998.
-            if (goods.ID == 199998)
+            if (goods.ID == TestGameData.DUST_ID)
             {
                 SingletonMonoBehaviour<TestGameController>.Instance.Data.GoodsList[i] = new SweetsData();
             }
@@ -82,7 +82,7 @@ public class GoodsManager : SingletonMonoBehaviour<GoodsManager>
             var goods = gameData.GoodsList[i];
             // Every shelf entry with ID 100070 pays its Price and is cleared; returns whether any
             // were found.
-            if (goods.ID == 100070)
+            if (goods.ID == TestGameData.COIN_ID)
             {
                 gameData.GoodsList[i] = new SweetsData();
                 gameData.AddCoin(goods.Price);

@@ -101,7 +101,7 @@ public class Wrap_GoodsManager : SingletonMonoBehaviour<Wrap_GoodsManager>
     {
         SweetsData goodsData = TestGameController.Instance.Data.GoodsList[Index];
         // A shelf slot holding this ID can only be collected as coins, never swapped.
-        if (goodsData.ID == 100070)
+        if (goodsData.ID == TestGameData.COIN_ID)
         {
             AddCoin(Index);
         }
@@ -111,7 +111,7 @@ public class Wrap_GoodsManager : SingletonMonoBehaviour<Wrap_GoodsManager>
     {
         SweetsData goodsData = TestGameController.Instance.Data.GoodsList[Index];
 
-        if (goodsData.ID == 100070)
+        if (goodsData.ID == TestGameData.COIN_ID)
         {
             return;
         }
