@@ -147,7 +147,7 @@ public class GuestManager : SingletonMonoBehaviour<GuestManager>
                 if (guestRate > 0)
                 {
                     // Stops adding once 10 guests are present.
-                    if (Random.value <= guestRate && SingletonMonoBehaviour<TestGameController>.Instance.Data.CountGuest() < 10)
+                    if (Random.value <= guestRate && SingletonMonoBehaviour<TestGameController>.Instance.Data.CountGuest() < TestGameData.MAX_GUEST)
                     {
                         CreatureData data = CreateCreature(addTime);
                         SingletonMonoBehaviour<TestGameController>.Instance.Data.AddGuest(data);

@@ -164,7 +164,7 @@ public class SaveLoadManager : SingletonMonoBehaviour<SaveLoadManager>
         int saveableNumber = TestGameController.GetSaveableNumber();
 
         // At most 20 slots: from the 20th number on, nothing is saved.
-        if (saveableNumber >= 20)
+        if (saveableNumber >= TestGameData.MAX_SAVE_SLOT)
         {
             return;
         }
@@ -186,9 +186,7 @@ public class SaveLoadManager : SingletonMonoBehaviour<SaveLoadManager>
         Texture2D texture = new Texture2D(0, 0);
         texture.LoadImage(bytes);
 
-        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
-
-        return sprite;
+        return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
     }
 
     public void DeleteSaveData()

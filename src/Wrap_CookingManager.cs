@@ -265,7 +265,7 @@ public class Wrap_CookingManager : SingletonMonoBehaviour<Wrap_CookingManager>
         TestGameData data = TestGameController.Instance.Data;
 
         // True means the bag would overflow: 8 items plus a batch of 3 goes past the ten slots.
-        if (data.CountBag() + CookingCount > 10)
+        if (data.CountBag() + CookingCount > TestGameData.MAX_BAG)
         {
             return true;
         }
