@@ -39,10 +39,10 @@ public class HelpManager : SingletonMonoBehaviour<HelpManager> {
                 // The shop help waits until at least one mission exists, and the help on entering
                 // the shop front has no extra condition.
                 if (x == RoomType.Shop && data.HelpList[3] == 0 && SingletonMonoBehaviour<TestGameController>.Instance.Data.MissionList.Count > 0) {
-                    StartHelpAdventure(3, 800000, true);
+                    StartHelpAdventure(3, TestGameData.HELP_SHOP_EVENT_ID, true);
                 }
                 if (x == RoomType.ShopFront && data.HelpList[4] == 0) {
-                    StartHelpAdventure(4, 800001, true);
+                    StartHelpAdventure(4, TestGameData.HELP_STREET_EVENT_ID, true);
                 }
             }).AddTo(gameObject);
 
