@@ -31,9 +31,9 @@ public class SearchManager : SingletonMonoBehaviour<SearchManager>
     public void CheckMap()
     {
         TestGameData data = SingletonMonoBehaviour<TestGameController>.Instance.Data;
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < ItemData.MAX_MAP; i++)
         {
-            if (data.ContainsItem(200004 + i))
+            if (data.ContainsItem(ItemData.MAP + i))
             {
                 data.SearchSpotList[FIRST_SPOT_NUMBER + i] = 1;
             }

@@ -57,9 +57,9 @@ public class Wrap_SearchManager : SingletonMonoBehaviour<Wrap_SearchManager>
 		// 4 to 8.
 		const int firstSpotNumber = 4;
 		int amount = firstSpotNumber;
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < ItemData.MAX_MAP; i++)
 		{
-			if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(200004 + i))
+			if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(ItemData.MAP + i))
 			{
 				amount++;
 			}
@@ -87,7 +87,7 @@ public class Wrap_SearchManager : SingletonMonoBehaviour<Wrap_SearchManager>
 		// Counts how many of the four items 200008..200011 are held, so the result is 0 to 4.
 		for (int i = 0; i < 4; i++)
 		{
-			if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(200008 + i))
+			if (SingletonMonoBehaviour<TestGameController>.Instance.Data.ContainsItem(ItemData.SEARCHTOOL + i))
 			{
 				number++;
 			}
@@ -263,7 +263,7 @@ public class Wrap_SearchManager : SingletonMonoBehaviour<Wrap_SearchManager>
 			task.Play(() =>
 			{
 				//load true end prologue
-				SingletonMonoBehaviour<AdventureManager>.Instance.StartAdventure(900003);
+				SingletonMonoBehaviour<AdventureManager>.Instance.StartAdventure(TestGameData.TRUEEND_EVENT_ID);
 				//true end save
 				SingletonMonoBehaviour<TestGameController>.Instance.SaveTrueEndClear();
 			});
