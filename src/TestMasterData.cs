@@ -582,7 +582,7 @@ public class TestGameData
         float containsCount = 0;
         for(int i = 0; i < 4; i++)
         {
-            if(cookingData.UseCookwareList[i] > 0 && ContainsItem(200020 + i))
+            if(cookingData.UseCookwareList[i] > 0 && ContainsItem(ItemData.COOKINGTOOL + i))
             {
                 containsCount++;
             }
@@ -726,12 +726,12 @@ public class TestGameData
     public int GetCreatureEvent(int creatureID)
     {
         List<GameEventMasterData.Param> eventCreatureList = TestMasterData.GetEventCreature(creatureID);
-        foreach(GameEventMasterData.Param gameEventData1 in eventCreatureList)
+        foreach(GameEventMasterData.Param param in eventCreatureList)
         {
             bool isPlayed = false;
-            foreach(GameEventData gameEventData2 in EventDataList)
+            foreach(GameEventData played in EventDataList)
             {
-                if(gameEventData1.ID == gameEventData2.ID)
+                if(param.ID == played.ID)
                 {
                     isPlayed = true;
                 }
@@ -740,7 +740,7 @@ public class TestGameData
             {
                 continue;
             }
-            return gameEventData1.ID;
+            return param.ID;
         }
         return -1;
     }
@@ -753,10 +753,9 @@ public class TestGameData
     {
         int count = 0;
         TestGameData data = SingletonMonoBehaviour<TestGameController>.Instance.Data;
-        for (int j = 0; j < 8; j++)
+        for (int j = 0; j < ItemData.MAX_STRAGE; j++)
         {
-            bool contains = data.ContainsItem(200012 + j);
-            if (contains)
+            if (data.ContainsItem(ItemData.STRAGE + j))
             {
                 count++;
             }
