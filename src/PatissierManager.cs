@@ -129,8 +129,7 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
         switch (direction)
         {
             case Direction.LeftRight:
-                Transform trans = rigList[0].transform.GetChild(0);
-                trans.gameObject.SetActive(true);
+                rigList[0].transform.GetChild(0).gameObject.SetActive(true);
                 break;
             case Direction.Front:
                 rigList[1].transform.GetChild(0).gameObject.SetActive(true);
@@ -572,7 +571,7 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
 
 			SweetsData GuestsSweetsData = SingletonMonoBehaviour<TestGameController>.Instance.Data.BagList[SingletonMonoBehaviour<Wrap_BagManager>.Instance.Index];
 			// A bag slot with ID 0 or less is empty; the 199998 ID is never fed to guests.
-			if (GuestsSweetsData.ID > 0 && GuestsSweetsData.ID != 199998) 
+			if (GuestsSweetsData.ID > 0 && GuestsSweetsData.ID != TestGameData.DUST_ID) 
 			{
 				// Guests already eating, going home or reacting are skipped, and the sweet is kept
 				// in the bag.
@@ -693,7 +692,7 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
         MoveStop();
 
         //ロボットの効果を実行
-        if(Vector3.Distance(SingletonMonoBehaviour<RobotManager>.Instance.transform.position, transform.position) >= 1.7f) {
+        if(Vector3.Distance(SingletonMonoBehaviour<RobotManager>.Instance.transform.position, transform.position) >= robotRange) {
             return false;
         }
 
@@ -1149,7 +1148,7 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
     bool TargetNearRobot()
     {
         //ロボットの効果を実行
-        if(Vector3.Distance(SingletonMonoBehaviour<RobotManager>.Instance.transform.position, transform.position) <= 1.7f) {
+        if(Vector3.Distance(SingletonMonoBehaviour<RobotManager>.Instance.transform.position, transform.position) <= robotRange) {
             SingletonMonoBehaviour<RobotManager>.Instance.ChangeTargetState(true);
             return true;
         }
