@@ -24,7 +24,7 @@ public class RoomManager : SingletonMonoBehaviour<RoomManager> {
   public void LoadAllRoom(Action onEnded) {
     SingleTask task = new SingleTask();
     for (int n = 0; n < roomList.Count; n++) {
-      int count = n;
+      int index = n;
       task.Add((ended) => {
         Action<GameObject> loadEnded = (obj) =>
         {
@@ -33,7 +33,7 @@ public class RoomManager : SingletonMonoBehaviour<RoomManager> {
           cameraList.Add(obj.GetComponentInChildren<CinemachineVirtualCamera>());
           ended();
         };
-        PrefabLoader.Instance.LoadPrefab(transform, "_game/prefab/room/", roomList[count], null, loadEnded);
+        PrefabLoader.Instance.LoadPrefab(transform, "_game/prefab/room/", roomList[index], null, loadEnded);
       });
     }
     task.Play(()=>
@@ -84,9 +84,8 @@ public class RoomManager : SingletonMonoBehaviour<RoomManager> {
   public DoorView GetDoor(int cameraNum, DoorType doorType) {
     List<Transform> allObject = new List<Transform>(GetComponentsInChildren<Transform>());
     List<Transform> visibleRoom = allObject.FindAll((data) => (data.CompareTag("Room")));
-    List<DoorView> allwindow = new List<DoorView>(visibleRoom[cameraNum].GetComponentsInChildren<DoorView>());
-    DoorView window = allwindow.Find(x => x.DoorType == doorType);
-    return window;
+    List<DoorView> allDoor = new List<DoorView>(visibleRoom[cameraNum].GetComponentsInChildren<DoorView>());
+    return allDoor.Find(x => x.DoorType == doorType);
   }
 
   public void ChangeWindowTexture(int cameraNum, string imageName) {
