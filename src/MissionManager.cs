@@ -339,8 +339,7 @@ public class MissionManager : SingletonMonoBehaviour<MissionManager>
             }
         }
         // 1.5 times the summed price, rounded down: 25 gives 37.
-        int add = Mathf.FloorToInt(sum * 1.5f);
-        return add;
+        return Mathf.FloorToInt(sum * 1.5f);
     }
 
     public void GetShopValue(MissionData mission)

@@ -85,9 +85,8 @@ public class Wrap_BagManager : SingletonMonoBehaviour<Wrap_BagManager>
             return;
         }
 
-        int tmp = SingletonMonoBehaviour<AdventureManager>.Instance.GetTutorialBagIndex();
         // During tutorials this overrides stick input every frame.
-        Index = tmp;
+        Index = SingletonMonoBehaviour<AdventureManager>.Instance.GetTutorialBagIndex();
     }
 
     /// <summary>

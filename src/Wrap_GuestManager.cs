@@ -140,8 +140,7 @@ public class Wrap_GuestManager : SingletonMonoBehaviour<Wrap_GuestManager>
 		CreatureView[] childs = this.transform.GetComponentsInChildren<CreatureView>();
 		for( int i = 0; i < childs.Length; i++ )
 		{
-			var child = childs[i];
-			child.Destroy();
+			childs[i].Destroy();
 		}
 	}
 
