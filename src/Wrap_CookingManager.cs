@@ -354,8 +354,8 @@ public class Wrap_CookingManager : SingletonMonoBehaviour<Wrap_CookingManager>
     void ReCookingStart()
     {
         // Count and rates before cooking, so CheckNewRecipe can tell what this cook unlocked.
-        int preCookID = TestMasterData.CookingMasterDataList.FindIndex(x => x.ID == TargetCooking.ID);
-        int preCookCount = TestGameController.Instance.Data.CookCountList[preCookID];
+        int cookIndex = TestMasterData.CookingMasterDataList.FindIndex(x => x.ID == TargetCooking.ID);
+        int preCookCount = TestGameController.Instance.Data.CookCountList[cookIndex];
 
         List<float> preRateList = new List<float>();
         foreach(var item in TestMasterData.CookingMasterDataList)
@@ -371,7 +371,7 @@ public class Wrap_CookingManager : SingletonMonoBehaviour<Wrap_CookingManager>
         // Waits for any level-up to end before showing unlocked recipes, once only.
         this.UpdateAsObservable().Where(_ => !SingletonMonoBehaviour<PatissierManager>.Instance.NowLevelUp).First().Subscribe(_ => 
         {
-            List<CookingMasterData.Param> newRecipeList = CheckNewRecipe(preCookID, preCookCount, preRateList);
+            List<CookingMasterData.Param> newRecipeList = CheckNewRecipe(cookIndex, preCookCount, preRateList);
 
             int count = 0;
 
@@ -496,9 +496,9 @@ public class Wrap_CookingManager : SingletonMonoBehaviour<Wrap_CookingManager>
         if (resultSweets != null)
         {
             // 調理情報を更新
-            int cookId = TestMasterData.CookingMasterDataList.FindIndex(x => x.ID == TargetCooking.ID);
+            int cookIndex = TestMasterData.CookingMasterDataList.FindIndex(x => x.ID == TargetCooking.ID);
             // Only successful cooks count toward unlocks.
-            TestGameController.Instance.Data.CookCountList[cookId]++;
+            TestGameController.Instance.Data.CookCountList[cookIndex]++;
         }
     }
 
