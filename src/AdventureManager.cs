@@ -115,7 +115,7 @@ public class AdventureManager : SingletonMonoBehaviour<AdventureManager> {
             // Once the game is cleared, the normal background music is not resumed, so the clear
             // screen's own audio keeps playing.
             if (!SingletonMonoBehaviour<GameClearManager>.Instance.IsGameCrear) {
-                SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM("CGM3_Treehouse_AUTUMN_FULL_Loop");
+                SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM(AudioManager.BGM_PLAY);
             }
         });
     }
@@ -684,7 +684,7 @@ public class AdventureManager : SingletonMonoBehaviour<AdventureManager> {
         this.IsAdventure = false;
         this.IsTutorial = false;
         this.viewTop.SetActive(false);
-        SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM("CGM3_Treehouse_AUTUMN_FULL_Loop");
+        SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM(AudioManager.BGM_PLAY);
         onEnded();
     }
 
