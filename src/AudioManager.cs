@@ -160,16 +160,15 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 		//BGM再生開始
 		BgmAudioSource.clip = clip;
 		BgmAudioSource.Play();
-		var base_volume = baseVolume;
 		this.UpdateAsObservable()
 				  .Select(_ => Time.deltaTime)
 				  .Scan((a, b) => (a + b))
 				  .TakeWhile(t => t <= fadeTime)
 				  .Subscribe(t2 => {
 					var rate = t2 / fadeTime;
-					BgmAudioSource.volume = base_volume * rate;
+					BgmAudioSource.volume = baseVolume * rate;
 					}, () => {
-						BgmAudioSource.volume = base_volume;
+						BgmAudioSource.volume = baseVolume;
 					})
 				  .AddTo(gameObject);
 
@@ -400,12 +399,11 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 			// reloads.
 			if(!AudioDictionary.ContainsKey(path + filename))
 			{
-				AudioDictionary.Add(path + filename, (AudioClip)temp);
+				AudioDictionary.Add(path + filename, temp);
 			}
-			var ac = (AudioClip)temp;
 			if(callback != null)
 			{
-				callback(ac);
+				callback(temp);
 			}
 			if(onEnded != null)
 			{
