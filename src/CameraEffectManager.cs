@@ -44,7 +44,7 @@ public class CameraEffectManager: SingletonMonoBehaviour<CameraEffectManager> {
 	private void ShutterEffect(Action onEnded) {
 		SingleTask start = new SingleTask();
 		{
-			Action<Action> onQuitting= (ended) => {
+			Action<Action> closeShutter = (ended) => {
 				//シャッターが閉じていく処理
 				float effecttime = 1 * 0.25f;
 				this.UpdateAsObservable()
@@ -60,10 +60,10 @@ public class CameraEffectManager: SingletonMonoBehaviour<CameraEffectManager> {
 					})
 					.AddTo(gameObject);
 			};
-			start.Add(onQuitting);
+			start.Add(closeShutter);
 		}
 		{
-			Action<Action> onChanging = (ended) => {
+			Action<Action> openShutter = (ended) => {
 				//シャッターが開いていく処理
 				float effecttime = 1 * 0.15f;
 					this.UpdateAsObservable()
@@ -82,7 +82,7 @@ public class CameraEffectManager: SingletonMonoBehaviour<CameraEffectManager> {
 						.AddTo(gameObject);
 						
 			};
-			start.Add(onChanging);
+			start.Add(openShutter);
 		}
 		start.Play(() => {
 			onEnded();
