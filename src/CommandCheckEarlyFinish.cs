@@ -12,7 +12,7 @@ public class CommandCheckEarlyFinish : AdventureCommand
 
     public override void DoCommand(Action onEnded)
     {
-        if(SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime.Day <= 20)
+        if(SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime.Day <= TestGameData.EARLY_FINISH_DAY)
         {
             // The step ends whether or not SetAchievement succeeds, so the scene goes on.
             AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_EARLYFINISH);
