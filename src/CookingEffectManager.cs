@@ -173,8 +173,7 @@ public class CookingEffectManager : SingletonMonoBehaviour<CookingEffectManager>
         }
 
         // The first particle system's start size is the base for the flash growth.
-        var shapemodule1 = particles[0].main;
-        float startsize = shapemodule1.startSize.constant;
+        float startsize = particles[0].main.startSize.constant;
 
         //パーティクル再生時間
         float effecttime = 1.0f;
