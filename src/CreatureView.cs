@@ -1166,7 +1166,7 @@ public class CreatureView : MonoBehaviour,IDropHandler
 		}
 
         // Sweets with this ID are never eaten.
-        if(sweetsobj.SweetsData.ID == 199998)
+        if(sweetsobj.SweetsData.ID == TestGameData.DUST_ID)
             return;
 
 
@@ -1328,10 +1328,10 @@ public class CreatureView : MonoBehaviour,IDropHandler
 		var spriterenderer = this.GetComponentInChildren<SpriteRenderer>();
 		if (spriterenderer != null)
 		{
-			var main1 = mainView.GetComponentsInChildren<SpriteRenderer>();
-			var main2 = splitViewParent.GetComponentsInChildren<SpriteRenderer>();
-			List<SpriteRenderer> renderers = new List<SpriteRenderer>(main1);
-			foreach (var item in main2)
+			var mainRenderers = mainView.GetComponentsInChildren<SpriteRenderer>();
+			var splitRenderers = splitViewParent.GetComponentsInChildren<SpriteRenderer>();
+			List<SpriteRenderer> renderers = new List<SpriteRenderer>(mainRenderers);
+			foreach (var item in splitRenderers)
 			{
 				renderers.Add(item);
 			}
