@@ -124,7 +124,7 @@ public class DoorView : MonoBehaviour
         var brain = Camera.main.GetComponent<CinemachineBrain>();
         // This waits out the Cinemachine default blend so ended fires after the camera change has
         // finished.
-        _ = this.UpdateAsObservable()
+        this.UpdateAsObservable()
         .Select(_ => Time.deltaTime)
         .Scan((a, b) => a + b)
         .TakeWhile(t => t <= brain.m_DefaultBlend.m_Time)
@@ -209,7 +209,7 @@ public class DoorView : MonoBehaviour
     void WaitSeconds(float time, Action onEnded)
     {
         float effecttime = time;
-        _ = this.UpdateAsObservable()
+        this.UpdateAsObservable()
         .Select(_ => Time.deltaTime)
         .Scan((a, b) => a + b)
         .TakeWhile(t => t <= effecttime)
@@ -329,9 +329,7 @@ public class DoorView : MonoBehaviour
 
     public RoomType LinkRoomType()
     {
-        RoomType next = LinkDoor.RoomType;
-
-        return next;
+        return LinkDoor.RoomType;
     }
 
     /// <summary>
