@@ -53,7 +53,7 @@ public class FlyingBirdScript : MonoBehaviour
 
     public void FlyingBirdCheck()
     {
-        bool flag1 = false;
+        bool launchBird1 = false;
         // Roughly a 1 in 100 chance per frame for the first bird, tried only when it is not
         // already flying.
         if(!moveFlag1)
@@ -62,11 +62,11 @@ public class FlyingBirdScript : MonoBehaviour
             int ranNum = UnityEngine.Random.Range(0, 100);
             if (ranNum == 10)
             {
-                flag1 = true;
+                launchBird1 = true;
             }
         }
         
-        bool flag2 = false;
+        bool launchBird2 = false;
         // Roughly a 1 in 250 chance per frame, so the second bird launches less often.
         if (!moveFlag2)
         {
@@ -74,7 +74,7 @@ public class FlyingBirdScript : MonoBehaviour
             int ranNum = UnityEngine.Random.Range(0, 250);
             if (ranNum == 10)
             {
-                flag2 = true;
+                launchBird2 = true;
             }
         }
 
@@ -82,7 +82,7 @@ public class FlyingBirdScript : MonoBehaviour
         // flight.
         Vector3[] posArray1 = movePosList1.ConvertAll(data => data.transform.position).ToArray();
         //フラグが立ってたら実行
-        if (flag1 == true)
+        if (launchBird1 == true)
         {
             // oncomplete is sent to this object, so ResetPos must stay on this script.
             iTween.MoveTo(targetObj1.gameObject, iTween.Hash("path", posArray1,
@@ -91,12 +91,12 @@ public class FlyingBirdScript : MonoBehaviour
                                                        "oncomplete", "ResetPos",
                                                        "oncompletetarget", this.gameObject));
             targetObj1.FlappingStart();
-            flag1 = false;
+            launchBird1 = false;
             moveFlag1 = true;
         }
 
         Vector3[] posArray2 = movePosList2.ConvertAll(data => data.transform.position).ToArray();
-        if (flag2 == true)
+        if (launchBird2 == true)
         {
             iTween.MoveTo(targetObj2.gameObject, iTween.Hash("path", posArray2,
                                                        "time", 20f,
@@ -104,7 +104,7 @@ public class FlyingBirdScript : MonoBehaviour
                                                        "oncomplete", "ResetPos2",
                                                        "oncompletetarget", this.gameObject));
             targetObj2.FlappingStart();
-            flag2 = false;
+            launchBird2 = false;
             moveFlag2 = true;
         }
     }
