@@ -89,9 +89,9 @@ public class PatissierRigView : MonoBehaviour {
         // The health bands are: above 40 is normal with no effect, 21 to 40 is exhaustion with
         // sweat, and 20 or less is fatigue with dullness. For example, a health of 30 gives
         // "FaceExhaustion" and effect 0.
-        if(hp > 40) faceName = "FaceNormal";
-        else if(hp <= 40 && hp > 20) {faceName = "FaceExhaustion"; effectIndex = 0;}
-        else if(hp <= 20) {faceName = "FaceFatigue"; effectIndex = 1;}
+        if(hp > TestGameData.FATIGUE_NORMAL) faceName = "FaceNormal";
+        else if(hp <= TestGameData.FATIGUE_NORMAL && hp > TestGameData.FATIGUE_MIDDLE) {faceName = "FaceExhaustion"; effectIndex = 0;}
+        else if(hp <= TestGameData.FATIGUE_MIDDLE) {faceName = "FaceFatigue"; effectIndex = 1;}
 
         // 向きに合わせる
         faceName = (isFront)? faceName + "_Front" : faceName;
