@@ -107,15 +107,15 @@ public class SearchEffectManager : SingletonMonoBehaviour<SearchEffectManager>
 				// Hp bands: above 40 normal, 21 to 40 exhaustion, 20 or less fatigue. For example
 				// Hp 30 gives "FaceExhaustion" and "FaceExhaustion_Front".
 				int nowHp = TestGameController.Instance.Data.Hp;
-				if (nowHp > 40)
+				if (nowHp > TestGameData.FATIGUE_NORMAL)
 				{
 					sideName = "FaceNormal";
 				}
-				else if (nowHp <= 40 && nowHp > 20)
+				else if (nowHp <= TestGameData.FATIGUE_NORMAL && nowHp > TestGameData.FATIGUE_MIDDLE)
 				{
 					sideName = "FaceExhaustion";
 				}
-				else if (nowHp <= 20)
+				else if (nowHp <= TestGameData.FATIGUE_MIDDLE)
 				{
 					sideName = "FaceFatigue";
 				}
