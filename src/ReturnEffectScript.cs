@@ -248,7 +248,7 @@ public class ReturnEffectScript : MonoBehaviour
     public void ItemObjShow(int num)
     {
         //プレハブ生成
-        GameObject obj = Instantiate(getItemPrefab) as GameObject;
+        GameObject obj = Instantiate(getItemPrefab);
         //　親をメインキャンバスに移す　でたあと画面が動かないようにする　キャンバス以下ならOK
         GameObject maincanvas = GameObject.FindGameObjectWithTag("MainCanvas");
         // Parenting with worldPositionStays false keeps the prefab's local layout under the
