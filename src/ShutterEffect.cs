@@ -8,6 +8,6 @@ public class ShutterEffect : MonoBehaviour
     public void PlaySe()
     {
         // Sound name must match a clip the AudioManager can resolve; pitch 1 plays it unaltered.
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("カメラ・シャッター07", 0f, 1f);
+        SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(AudioManager.SE_SHUTTER, 0f, 1f);
     }
 }
