@@ -148,10 +148,8 @@ public class StreetEffectView : MonoBehaviour {
 
         foreach (ParticleSystem fog in FogObj){
             ParticleSystem.MainModule main = fog.main;
-            ParticleSystem.MinMaxCurve data0 = new ParticleSystem.MinMaxCurve(startspeed);
-            ParticleSystem.MinMaxCurve data1 = new ParticleSystem.MinMaxCurve(lifetime);
-            main.startSpeed = data0;
-            main.startLifetime = data1;
+            main.startSpeed = new ParticleSystem.MinMaxCurve(startspeed);
+            main.startLifetime = new ParticleSystem.MinMaxCurve(lifetime);
             // Each later fog system starts 0.5 faster than the one before, so three systems get
             // 0.8, 1.3 and 1.8.
             startspeed += 0.5f;
