@@ -17,14 +17,14 @@ public class TitleGuestManager : SingletonMonoBehaviour<TitleGuestManager>
         int num = UnityEngine.Random.Range(1, 4);
         for (int i = 0; i < num; i++)
         {
-            int id = 1000 * UnityEngine.Random.Range(1, 7);
+            int raceCode = 1000 * UnityEngine.Random.Range(1, 7);
             int sub = UnityEngine.Random.Range(0, 6);
             // The ID is 400000 + 1000 × (1..6) + (0..5), e.g. 402003. That gives 36 possible IDs,
             // so retrying on duplicates always ends.
-            int id2 = 400000 + id + sub;
-            if (!list.Contains(id2))
+            int guestId = 400000 + raceCode + sub;
+            if (!list.Contains(guestId))
             {
-                list.Add(id2);
+                list.Add(guestId);
             }
             else
             {
