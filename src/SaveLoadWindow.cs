@@ -620,7 +620,7 @@ public class SaveLoadWindow : MonoBehaviour
 
         if (isSe)
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("CGM3_Save_Load_02_2", 0, 1);
+            SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(AudioManager.SE_CLOSEBUTTON, 0, 1);
         }
         IsTap = false;
 

@@ -23,7 +23,7 @@ public class TitleUIView : MonoBehaviour
         }
         IsTap = true;
 
-        SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("CGM3_Quest_Notification_01", 0f, 1f);
+        SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(AudioManager.SE_STARTBUTTON, 0f, 1f);
 
         textStart.gameObject.SetActive(false);
 
