@@ -119,7 +119,7 @@ public class TitleController : SingletonMonoBehaviour<TitleController>
             // Title BGM plays only when the opening is not running.
             if (!isOpening)
             {
-                SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM("CGM3_Countryside_SPRING_FULL_Loop", 0.5f);
+                SingletonMonoBehaviour<AudioManager>.Instance.PlayBGM(AudioManager.BGM_TITLE, 0.5f);
             }
         }).AddTo(gameObject);
     }
