@@ -65,9 +65,9 @@ public class TrashBoxView : MonoBehaviour, IDropHandler
         {
             // Only "up" deletes, and only when the selected bag slot holds an item with a positive
             // ID.
-            if (crossV == 1 && isTarget && 0 < SingletonMonoBehaviour<TestGameController>.Instance.Data.BagList[(SingletonMonoBehaviour<Wrap_BagManager>.Instance).Index].ID)
+            if (crossV == 1 && isTarget && 0 < SingletonMonoBehaviour<TestGameController>.Instance.Data.BagList[SingletonMonoBehaviour<Wrap_BagManager>.Instance.Index].ID)
             {
-                SingletonMonoBehaviour<TestGameController>.Instance.Data.DeleteBag((SingletonMonoBehaviour<Wrap_BagManager>.Instance).Index);
+                SingletonMonoBehaviour<TestGameController>.Instance.Data.DeleteBag(SingletonMonoBehaviour<Wrap_BagManager>.Instance.Index);
                 PlayAnimation();
             }
             isAxisInUse = true;
