@@ -183,8 +183,7 @@ public class ReturnEffectScript : MonoBehaviour
         }
         bombParticle.Stop();
 
-        var main = particleList[0].main;
-        float startsize = main.startSize.constant;
+        float startsize = particleList[0].main.startSize.constant;
 
         float effecttime = 0.5f;
         this.UpdateAsObservable()
@@ -195,13 +194,13 @@ public class ReturnEffectScript : MonoBehaviour
                 // Grows the first particle's start size by up to 4.5 over half a second; starting
                 // from 1.5 it ends near 6.
                 float newsize = startsize + 4.5f * (t2 * (1 / effecttime));
-                var main2 = particleList[0].main;
-                main2.startSize = newsize;
+                var main = particleList[0].main;
+                main.startSize = newsize;
             },
             () => {
-                var main2 = particleList[0].main;
+                var main = particleList[0].main;
                 // Resets the size to 1.5 so the next play starts from the same value.
-                main2.startSize = 1.5f;
+                main.startSize = 1.5f;
                 Stop();
             }
         ).AddTo(this);
