@@ -30,15 +30,15 @@ public class Button_BagView : MonoBehaviour
         string faceId = string.Empty;
         // HP above 40 shows the normal face, 21 to 40 the tired face, and 20 or less, including
         // negatives, the fatigued face.
-        if (40 < hp)
+        if (TestGameData.FATIGUE_NORMAL < hp)
         {
             faceId = "FaceNormal";
         }
-        else if (20 < hp && hp <= 40)
+        else if (TestGameData.FATIGUE_MIDDLE < hp && hp <= TestGameData.FATIGUE_NORMAL)
         {
             faceId = "FaceExhaustion";
         }
-        else if (hp <= 20)
+        else if (hp <= TestGameData.FATIGUE_MIDDLE)
         {
             faceId = "FaceFatigue";
         }
