@@ -215,7 +215,7 @@ public class CookingDescWindow : MonoBehaviour
     {
       // 左クリック
       case 0:    //PC Mouse left & iOS touch
-      case -1:
+      case (int)PointId.Mouse:
         StartCooking();
         break;
     }
