@@ -119,7 +119,7 @@ public class SaveLoadWindow : MonoBehaviour
     {
         // The limit is 20 visible slots, and it applies only in save mode (ModeIndex 0). At 20
         // slots the warning bar shows, the new-save text turns red, and adding a slot is disabled.
-        bool isShow = slotContent.childCount >= 20 && SingletonMonoBehaviour<SaveLoadManager>.Instance.ModeIndex == 0;
+        bool isShow = slotContent.childCount >= TestGameData.MAX_SAVE_SLOT && SingletonMonoBehaviour<SaveLoadManager>.Instance.ModeIndex == 0;
         newSaveText.color = isShow ? new Color(0.7f, 0f / 255f, 0f / 255f, 1f) : new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
         textBar.gameObject.SetActive(isShow);
 
