@@ -110,7 +110,7 @@ public class UI_CookCommand : MonoBehaviour
                 n = 6f;
             }
 
-            if (data.CountBag() + n > 10f)
+            if (data.CountBag() + n > TestGameData.MAX_BAG)
             {
                 ButtonList[i].interactable = false;
             }
