@@ -173,7 +173,7 @@ public class UI_SaveLoadSlot : MonoBehaviour
     private bool CheckTrueEndClear()
     {
         // Only the key's presence matters; its stored value is never read.
-        if (!PlayerPrefs.HasKey("trueend"))
+        if (!PlayerPrefs.HasKey(TestGameData.TRUEEND_KEY))
         {
             return false;
         }
