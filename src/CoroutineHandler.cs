@@ -16,7 +16,7 @@ public class CoroutineHandler : MonoBehaviour {
 				GameObject manager = GameObject.FindWithTag ("Manager");
 				if(manager == null){
 					GameObject prefab = Resources.Load<GameObject> ("Manager");
-					manager = Instantiate(prefab) as GameObject;
+					manager = Instantiate(prefab);
 				}
 
 				instance = manager.GetComponent<CoroutineHandler>();
