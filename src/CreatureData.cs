@@ -83,21 +83,6 @@ public class CreatureData {
     /// left, EventID becomes -1.
     /// </summary>
     public void SetEvent(TestGameData data) {
-        var list = TestMasterData.GetEventCreature(ID);
-        foreach(var param in list) {
-            bool on = false;
-            foreach(var playing in data.EventDataList) {
-                if(param.ID == playing.ID) {
-                    on = true;
-                    break;
-                }
-            }
-            if (on) {
-                continue;
-            }
-            EventID = param.ID;
-            return;
-        }
-        EventID = -1;
+        EventID = data.GetCreatureEvent(ID);
     }
 }
