@@ -187,13 +187,13 @@ public class CookingEffectManager : SingletonMonoBehaviour<CookingEffectManager>
                 // Start size grows linearly by 2.5 over effecttime; with a base of 1 it reaches
                 // 3.5 at one second.
                 float val = startsize + 2.5f*(t2 / effecttime);
-                var shapemodule = particles[0].main;
-                shapemodule.startSize = val;
+                var main = particles[0].main;
+                main.startSize = val;
             }, ()=> 
             {
-                var shapemodule = particles[0].main;
+                var main = particles[0].main;
                 // Size is set to 0 at the end so the particles vanish before the result is shown.
-                shapemodule.startSize = 0f;
+                main.startSize = 0f;
                 ended();
             })
             .AddTo(this.gameObject);
