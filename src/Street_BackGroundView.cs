@@ -22,26 +22,26 @@ public class Street_BackGroundView : MonoBehaviour {
 	}
 
     public void Color_Morning(){
-        Color color1 = BackGroundBase.color;
+        Color baseColor = BackGroundBase.color;
         // ValueTo calls the named onupdate method on this object by message each frame, so those
         // method names must stay public and match.
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color1,
+            baseColor,
             "to",
             new Color(1, 1, 1, 1f),
             "onupdate",
             "BGColorChange"
             ));
 
-        Color color2 = BackGroundTop.color;
+        Color topColor = BackGroundTop.color;
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color2,
+            topColor,
             "to",
             new Color(0.6f, 0.6f, 0.6f, 1f),
             "onupdate",
@@ -50,14 +50,14 @@ public class Street_BackGroundView : MonoBehaviour {
 
         // Only alpha changes for the light effect: 0.25 in the morning, 0.35 in the evening, 0.47
         // at night.
-        Color color3 = LightEffect.color;
+        Color lightColor = LightEffect.color;
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color3,
+            lightColor,
             "to",
-            new Color(color3.r, color3.g, color3.b, 0.25f),
+            new Color(lightColor.r, lightColor.g, lightColor.b, 0.25f),
             "onupdate",
             "LightColorChange"
             ));
@@ -65,38 +65,38 @@ public class Street_BackGroundView : MonoBehaviour {
 
     public void Color_Evening()
     {
-        Color color1 = BackGroundBase.color;
+        Color baseColor = BackGroundBase.color;
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color1,
+            baseColor,
             "to",
             new Color(1, 0.5f, 0, 1f),
             "onupdate",
             "BGColorChange"
             ));
 
-        Color color2 = BackGroundTop.color;
+        Color topColor = BackGroundTop.color;
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color2,
+            topColor,
             "to",
             new Color(0.65f, 0.35f, 0, 1f),
             "onupdate",
             "BGTopColorChange"
             ));
 
-        Color color3 = LightEffect.color;
+        Color lightColor = LightEffect.color;
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color3,
+            lightColor,
             "to",
-            new Color(color3.r, color3.g, color3.b, 0.35f),
+            new Color(lightColor.r, lightColor.g, lightColor.b, 0.35f),
             "onupdate",
             "LightColorChange"
             ));
@@ -104,38 +104,38 @@ public class Street_BackGroundView : MonoBehaviour {
 
     public void Color_Night()
     {
-        Color color1 = BackGroundBase.color;
+        Color baseColor = BackGroundBase.color;
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color1,
+            baseColor,
             "to",
             new Color(0.2f, 0.2f, 0.4f, 1f),
             "onupdate",
             "BGColorChange"
             ));
 
-        Color color2 = BackGroundTop.color;
+        Color topColor = BackGroundTop.color;
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color2,
+            topColor,
             "to",
             new Color(0.15f, 0.15f, 0.35f, 1f),
             "onupdate",
             "BGTopColorChange"
             ));
 
-        Color color3 = LightEffect.color;
+        Color lightColor = LightEffect.color;
         iTween.ValueTo(
         base.gameObject,
         iTween.Hash(
             "from",
-            color3,
+            lightColor,
             "to",
-            new Color(color3.r, color3.g, color3.b, 0.47f),
+            new Color(lightColor.r, lightColor.g, lightColor.b, 0.47f),
             "onupdate",
             "LightColorChange"
             ));
@@ -147,7 +147,7 @@ public class Street_BackGroundView : MonoBehaviour {
     /// </summary>
     public void CloudyMask_Set(int hourType, int weather)
     {
-        Color color1 = BackGroundGrayMask.color;
+        Color maskColor = BackGroundGrayMask.color;
         if (weather == 1 || weather == 2)
         {
             // Hour types 0 and 1 share a light mask, matching how StreetEffectView treats both as
@@ -157,7 +157,7 @@ public class Street_BackGroundView : MonoBehaviour {
                 base.gameObject,
                 iTween.Hash(
                     "from",
-                    color1,
+                    maskColor,
                     "to",
                     new Color(0.7f, 0.7f, 0.7f, 0.85f),
                     "time",0.7f,
@@ -171,7 +171,7 @@ public class Street_BackGroundView : MonoBehaviour {
                 base.gameObject,
                 iTween.Hash(
                     "from",
-                    color1,
+                    maskColor,
                     "to",
                     new Color(0.4f, 0.4f, 0.4f, 0.85f),
                     "time", 0.7f,
@@ -185,7 +185,7 @@ public class Street_BackGroundView : MonoBehaviour {
                 base.gameObject,
                 iTween.Hash(
                     "from",
-                    color1,
+                    maskColor,
                     "to",
                     new Color(0.2f, 0.2f, 0.2f, 0.5f),
                     "time", 0.7f,
@@ -200,7 +200,7 @@ public class Street_BackGroundView : MonoBehaviour {
             base.gameObject,
             iTween.Hash(
                 "from",
-                color1,
+                maskColor,
                 "to",
                 new Color(0f, 0f, 0f, 0f),
                 "time", 0.7f,
