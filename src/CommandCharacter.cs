@@ -22,7 +22,7 @@ public class CommandCharacter : AdventureCommand
 
     public CommandCharacter(AdventureMasterData.Param param)
     {
-        // Names are matched ignoring case; an empty cell gives NONE, but an unknown name throws.
+        // Names are matched ignoring case; an empty cell gives None, but an unknown name throws.
         this.Character = param.parameter1 == string.Empty ? AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
         this.Position = param.parameter2 == string.Empty ? AdventurePosition.None : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter2, true);
         this.Reaction = param.parameter3 == string.Empty ?  CharacterReaction.None : (CharacterReaction)Enum.Parse(typeof(CharacterReaction), param.parameter3, true);

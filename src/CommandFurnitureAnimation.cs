@@ -18,7 +18,7 @@ public class CommandFurnitureAnimation : AdventureCommand
 
     public CommandFurnitureAnimation(AdventureMasterData.Param param)
     {
-        // An empty cell gives NONE; an unknown name throws.
+        // An empty cell gives None; an unknown name throws.
         this.TargetFurniture = param.parameter1 == string.Empty ? FurnitureType.None : (FurnitureType)Enum.Parse(typeof(FurnitureType), param.parameter1, true);
         this.AnimationKey = param.parameter2;
         // Anything but true or false gives false, which stops the animation.

@@ -16,7 +16,7 @@ public class CommandFurnitureHighlight : AdventureCommand
 
     public CommandFurnitureHighlight(AdventureMasterData.Param param)
     {
-        // An empty cell gives NONE; an unknown name throws.
+        // An empty cell gives None; an unknown name throws.
         this.TargetFurniture = param.parameter1 == string.Empty ? FurnitureType.None : (FurnitureType)Enum.Parse(typeof(FurnitureType), param.parameter1, true);
         // Unparsable text gives false, which removes the highlight.
         bool.TryParse(param.parameter2, out this.IsHighlight);

@@ -22,7 +22,7 @@ public class CommandOutRoom : AdventureCommand
 
     public CommandOutRoom(AdventureMasterData.Param param)
     {
-        // Empty cells give NONE; unknown names throw.
+        // Empty cells give None; unknown names throw.
         this.Character = param.parameter1 == string.Empty ? AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
         this.DoorType = param.parameter2 == string.Empty ? DoorType.None : (DoorType)Enum.Parse(typeof(DoorType), param.parameter2, true);
         this.Position = param.parameter3 == string.Empty ? AdventurePosition.None : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter3, true);

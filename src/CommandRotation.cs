@@ -20,7 +20,7 @@ public class CommandRotation : AdventureCommand
 
     public CommandRotation(AdventureMasterData.Param param)
     {
-        // Empty cells give NONE; unknown names throw.
+        // Empty cells give None; unknown names throw.
         this.Character = param.parameter1 == string.Empty ? AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
         this.RotationAxis = param.parameter2 == string.Empty ? Axis.None : (Axis)Enum.Parse(typeof(Axis), param.parameter2, true);
         // Non-numeric value or wait text gives 0.

@@ -22,7 +22,7 @@ public class CommandSetImage : AdventureCommand
 
     public CommandSetImage(AdventureMasterData.Param param)
     {
-        // An empty cell gives NONE; an unknown name throws.
+        // An empty cell gives None; an unknown name throws.
         this.ImageType = param.parameter1 == string.Empty ? AdventureImage.None : (AdventureImage)Enum.Parse(typeof(AdventureImage), param.parameter1, true);
         // Non-numeric cells leave the number, position or wait at 0.
         int.TryParse(param.parameter2, out this.ImageNumber);

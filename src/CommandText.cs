@@ -34,7 +34,7 @@ public class CommandText : AdventureCommand
 
     public CommandText(AdventureMasterData.Param param)
     {
-        // Column one is the character and two the position; empty cells give NONE and unknown
+        // Column one is the character and two the position; empty cells give None and unknown
         // names throw.
         this.Character = param.parameter1 == string.Empty ?  AdventureCharacter.None : (AdventureCharacter)Enum.Parse(typeof(AdventureCharacter), param.parameter1, true);
         this.Position = param.parameter2 == string.Empty ?  AdventurePosition.None : (AdventurePosition)Enum.Parse(typeof(AdventurePosition), param.parameter2, true);
