@@ -199,7 +199,7 @@ public class ShopWindow : MonoBehaviour {
     /// blocks further steps until release or until the repeat coroutine clears it.
     /// </summary>
     private void ControllerChangeItem() {
-        var value = (float)Mathf.RoundToInt(InputManager.HorizontalRaw());
+        float value = Mathf.RoundToInt(InputManager.HorizontalRaw());
         if (value != 0) {
             if (null == pressCorutine) pressCorutine = StartCoroutine(LongPushCoroutine());
             if (!isAxisInUse) {
