@@ -105,7 +105,7 @@ public class Wrap_GuestManager : SingletonMonoBehaviour<Wrap_GuestManager>
 
 	public void TakeSweets( CreatureData creatureData, SweetsData sweetsData )
 	{
-		TestGameData test = SingletonMonoBehaviour<TestGameController>.Instance.Data;
+		TestGameData data = SingletonMonoBehaviour<TestGameController>.Instance.Data;
 		// おやつを渡したらゲームオーバーのLIMITは減らないので失敗しないはず。
 		int favorite = creatureData.GetFavoriteValue( sweetsData.ID );
 		// Favorite above zero pays the full price and raises the shop value by 1, zero pays half
@@ -114,19 +114,19 @@ public class Wrap_GuestManager : SingletonMonoBehaviour<Wrap_GuestManager>
 		if( favorite > 0 )
 		{
 			// もしも好きな場合売却額分の金額を加算
-			test.AddCoin( sweetsData.Price );
+			data.AddCoin( sweetsData.Price );
 			// 減っているゲームオーバーのLIMITを増やす
-			test.AddShopValue( creatureData, 1 );
+			data.AddShopValue( creatureData, 1 );
 		}
 		else if( favorite == 0 )
 		{
 			// もしも普通の場合は半額を加算
-			test.AddCoin( sweetsData.Price / 2 );
+			data.AddCoin( sweetsData.Price / 2 );
 		}
 		else
 		{
 			// もしも嫌いな場合ゲームオーバーLIMITを-1
-			test.AddShopValue( creatureData, -1 );
+			data.AddShopValue( creatureData, -1 );
 		}
 	}
 

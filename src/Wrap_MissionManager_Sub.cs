@@ -39,27 +39,27 @@ public class Wrap_MissionManager_Sub : SingletonMonoBehaviour<Wrap_MissionManage
 
 	private void CheckNewMission()
 	{
-		TestGameData test = SingletonMonoBehaviour<TestGameController>.Instance.Data;
+		TestGameData data = SingletonMonoBehaviour<TestGameController>.Instance.Data;
 		// もしもミッション数が増えた場合。
-		if( !SingletonMonoBehaviour<TestGameController>.Instance.IsLoading && preMissionCount != test.MissionList.Count && preMissionCount < test.MissionList.Count )
+		if( !SingletonMonoBehaviour<TestGameController>.Instance.IsLoading && preMissionCount != data.MissionList.Count && preMissionCount < data.MissionList.Count )
 		{
-			foreach( var mission in test.MissionList.GetRange( preMissionCount, test.MissionList.Count - preMissionCount ) )
+			foreach( var mission in data.MissionList.GetRange( preMissionCount, data.MissionList.Count - preMissionCount ) )
 			{
 				CreatureMasterData.Param creature = TestMasterData.GetCreatureMasterDataParam( mission.CreatureID );
 				SingletonMonoBehaviour<RobotMessageManager>.Instance.ShowMessage( "VISIT_REQUEST", creature.Name, true );
 			}
 		}
-		preMissionCount = test.MissionList.Count;
+		preMissionCount = data.MissionList.Count;
 	}
 
 	private void CheckCompleteMission()
 	{
-		TestGameData test = SingletonMonoBehaviour<TestGameController>.Instance.Data;
+		TestGameData data = SingletonMonoBehaviour<TestGameController>.Instance.Data;
 		// クリアするまで入らない処理
-		if( preRemoveMissionCount != test.RemovedMissionList.Count && preRemoveMissionCount < test.RemovedMissionList.Count )
+		if( preRemoveMissionCount != data.RemovedMissionList.Count && preRemoveMissionCount < data.RemovedMissionList.Count )
 		{
 			List<MissionData> deleteList = new List<MissionData>();
-			foreach( var mission in test.RemovedMissionList )
+			foreach( var mission in data.RemovedMissionList )
 			{
 				CreatureMasterData.Param creature = TestMasterData.GetCreatureMasterDataParam( mission.CreatureID );
 				// A limit whose hour has reached zero means the request expired, so it is reported
@@ -76,10 +76,10 @@ public class Wrap_MissionManager_Sub : SingletonMonoBehaviour<Wrap_MissionManage
 			}
 			foreach( var delete in deleteList )
 			{
-				test.DeleteMission( delete );
+				data.DeleteMission( delete );
 			}
 		}
-		preRemoveMissionCount = test.RemovedMissionList.Count;
+		preRemoveMissionCount = data.RemovedMissionList.Count;
 	}
 
 	public bool NowCompliteAnimation { get; private set; }
