@@ -29,11 +29,11 @@ public static class LanguageInfo
 			Language = new Language(LanguageType.English);
 		}
 		
-		test = language;
+		SteamLanguage = language;
 		IsInit = true;
 	}
 
 	public static Language Language = new Language(LanguageType.English);
 	public static bool IsInit = false;
-	public static string test = string.Empty;
+	public static string SteamLanguage = string.Empty;
 }
