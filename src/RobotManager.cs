@@ -25,7 +25,7 @@ public class RobotManager : SingletonMonoBehaviour<RobotManager> {
     private ButtonContentView buttonContent;
 
     // 行動中か
-    private bool isTouchOk = false;
+    private bool isTouching = false;
 
     // 買い物に行く時のアイテム画像
     [SerializeField]
@@ -162,10 +162,10 @@ public class RobotManager : SingletonMonoBehaviour<RobotManager> {
         if(SingletonMonoBehaviour<AdventureManager>.Instance.IsAdventure) return;
 
         // タッチ中なら反応しない
-        if(isTouchOk) return;
+        if(isTouching) return;
         // Further clicks are ignored until the opened screen reports that it has ended through the
         // task callback.
-        isTouchOk = true;
+        isTouching = true;
 
         SingleTask task = new SingleTask();
 
@@ -182,7 +182,7 @@ public class RobotManager : SingletonMonoBehaviour<RobotManager> {
                 });
                 break;
         }
-        task.Play(() => isTouchOk = false);
+        task.Play(() => isTouching = false);
     }
 
     // アイテムを買いに行く
