@@ -14,13 +14,9 @@ public class CommandCheckEarlyFinish : AdventureCommand
     {
         if(SingletonMonoBehaviour<TestGameController>.Instance.Data.GameTime.Day <= TestGameData.EARLY_FINISH_DAY)
         {
-            // The step ends whether or not SetAchievement succeeds, so the scene goes on.
             AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_EARLYFINISH);
-            onEnded.Invoke();
         }
-        else
-        {
-            onEnded.Invoke();
-        }
+        // The step ends whether or not SetAchievement succeeds, so the scene goes on.
+        onEnded.Invoke();
     }
 }

@@ -17,23 +17,17 @@ public class CommandSetArchivement : AdventureCommand
         // Names must match exactly, case included; another name unlocks nothing.
         if (this.archivementName.Equals("ACH_PLAY_START"))
         {
-            // The step ends whether or not SetAchievement succeeds, so the scene goes on.
             AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_START);
-            onEnded.Invoke();
         }
         else if (this.archivementName.Equals("ACH_PLAY_NORMALEND"))
         {
             AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_NORMALEND);
-            onEnded.Invoke();
         }
         else if (this.archivementName.Equals("ACH_PLAY_TRUEEND"))
         {
             AchievementManager.Instance.SetAchievement(Achievement.ACH_PLAY_TRUEEND);
-            onEnded.Invoke();
         }
-        else
-        {
-            onEnded.Invoke();
-        }
+        // The step ends whether or not SetAchievement succeeds, so the scene goes on.
+        onEnded.Invoke();
     }
 }
