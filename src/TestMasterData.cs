@@ -728,19 +728,10 @@ public class TestGameData
         List<GameEventMasterData.Param> eventCreatureList = TestMasterData.GetEventCreature(creatureID);
         foreach(GameEventMasterData.Param param in eventCreatureList)
         {
-            bool isPlayed = false;
-            foreach(GameEventData played in EventDataList)
+            if(!EventDataList.Exists(played => played.ID == param.ID))
             {
-                if(param.ID == played.ID)
-                {
-                    isPlayed = true;
-                }
+                return param.ID;
             }
-            if(isPlayed)
-            {
-                continue;
-            }
-            return param.ID;
         }
         return -1;
     }
