@@ -887,10 +887,10 @@ public class CreatureView : MonoBehaviour,IDropHandler
 			{
 				if (emotion != null)
 				{
-					var group = emotion.GetComponent<SpriteRenderer>();
+					var emotionRenderer = emotion.GetComponent<SpriteRenderer>();
 					// Alpha runs linearly from 1 at t=0 to 0 at t=effecttime; at t=1 with
 					// effecttime 2 it is 0.5.
-					group.color = new Color(1, 1, 1, (effecttime - t2) / effecttime);
+					emotionRenderer.color = new Color(1, 1, 1, (effecttime - t2) / effecttime);
 				}
 
 				SpriteRenderer[] renderers = splitView.GetComponentsInChildren<SpriteRenderer>();
