@@ -69,11 +69,11 @@ public class SearchEffectManager : SingletonMonoBehaviour<SearchEffectManager>
 	{
 		// GetComponentsInChildren includes the base transform itself and searches all depths, so
 		// the base is skipped below and nested children also become goal points.
-		var ForChildrens = GoalPointBase.GetComponentsInChildren<Transform>();
+		var childTransforms = GoalPointBase.GetComponentsInChildren<Transform>();
 		// The list is rebuilt here, replacing whatever was assigned in the inspector; goal point
 		// order follows the hierarchy and is indexed by nut type.
 		GoalPoints = new List<GameObject>();
-		foreach (var x in ForChildrens)
+		foreach (var x in childTransforms)
 		{
 			if (x.gameObject != GoalPointBase)
 			{
