@@ -745,7 +745,7 @@ public class AdventureManager : SingletonMonoBehaviour<AdventureManager> {
                var b = preColor.b + (command.MaskColor.b - preColor.b) * (t2 / effecttime);
                var a = preColor.a + (command.MaskColor.a - preColor.a) * (t2 / effecttime);
 
-               this.maskImage.color = new Color(r,g,b,a);;
+               this.maskImage.color = new Color(r,g,b,a);
            }, () => {
                // The last frame can stop short of the target, so the exact colour is set when the
                // blend completes.
