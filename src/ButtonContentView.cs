@@ -80,12 +80,10 @@ public class ButtonContentView : MonoBehaviour {
 	//キーで文言を変更
    private void SetText()
    {
-	   var text = AddMasterData.GetText(key);
-       textMesh.text = text;
+       textMesh.text = AddMasterData.GetText(key);
    }
    public void SetText(string key) {
-	   var text = AddMasterData.GetText(key);
-       textMesh.text = text;
+       textMesh.text = AddMasterData.GetText(key);
    }
    //ボタンに対応するスプライトを変更
    private void SetSprite()
