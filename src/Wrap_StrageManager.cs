@@ -65,9 +65,9 @@ public class Wrap_StrageManager : SingletonMonoBehaviour<Wrap_StrageManager>
 	{
 		// Swaps the storage slot at Index with the bag slot at the bag manager's Index; both
 		// indices must be in range of their lists.
-		SweetsData s = SingletonMonoBehaviour<TestGameController>.Instance.Data.StorageList[Index];
-		SweetsData b = SingletonMonoBehaviour<TestGameController>.Instance.Data.BagList[SingletonMonoBehaviour<Wrap_BagManager>.Instance.Index];
-		SingletonMonoBehaviour<TestGameController>.Instance.Data.StorageList[Index] = b;
-		SingletonMonoBehaviour<TestGameController>.Instance.Data.BagList[SingletonMonoBehaviour<Wrap_BagManager>.Instance.Index] = s;
+		SweetsData storageData = SingletonMonoBehaviour<TestGameController>.Instance.Data.StorageList[Index];
+		SweetsData bagData = SingletonMonoBehaviour<TestGameController>.Instance.Data.BagList[SingletonMonoBehaviour<Wrap_BagManager>.Instance.Index];
+		SingletonMonoBehaviour<TestGameController>.Instance.Data.StorageList[Index] = bagData;
+		SingletonMonoBehaviour<TestGameController>.Instance.Data.BagList[SingletonMonoBehaviour<Wrap_BagManager>.Instance.Index] = storageData;
 	}
 }
