@@ -1173,8 +1173,8 @@ public class PatissierManager : SingletonMonoBehaviour<PatissierManager>
     bool CheckBuyItem(EventMasterData.Param param)
     {
         // The item is bought once any held item has the ID in the event's Value1.
-        List<ItemData> finalList = SingletonMonoBehaviour<TestGameController>.Instance.Data.ItemList.FindAll(x=> x.ID == param.Value1);
-        if(finalList.Count > 0)
+        List<ItemData> boughtItems = SingletonMonoBehaviour<TestGameController>.Instance.Data.ItemList.FindAll(x=> x.ID == param.Value1);
+        if(boughtItems.Count > 0)
         {
             return true;
         }else{
