@@ -96,8 +96,8 @@ public class ButtonContentView : MonoBehaviour {
 	/// The hint shows only when asked for and the input mode is a controller.
 	/// </summary>
 	public void ShowHide(bool isShow) {
-		Operation opbase = SingletonMonoBehaviour<OperationManager>.Instance.Operation;
-		viewTop.SetActive(isShow&&opbase==Operation.Controller);
+		Operation operation = SingletonMonoBehaviour<OperationManager>.Instance.Operation;
+		viewTop.SetActive(isShow&&operation==Operation.Controller);
 	}
 	
 	//指定ボタンに対応するスプライトを返す
