@@ -66,11 +66,11 @@ public class GameExitUI : MonoBehaviour
     private void ChangeButtonImage(Operation operation)
     {
         // A controller shows button-icon content, and the mouse shows the text labels instead.
-        bool isC = operation == Operation.Controller;
-        okContent.SetActive(isC);
-        okText.gameObject.SetActive(!isC);
-        cancelContent.SetActive(isC);
-        cancelText.gameObject.SetActive(!isC);
+        bool isController = operation == Operation.Controller;
+        okContent.SetActive(isController);
+        okText.gameObject.SetActive(!isController);
+        cancelContent.SetActive(isController);
+        cancelText.gameObject.SetActive(!isController);
     }
 
     private void Update()
