@@ -71,11 +71,11 @@ public class CreatureMasterData : ScriptableObject {
         /// <summary>
         /// お気に入り度を取得する
         /// </summary>
-        public int GetFavoriteValue(int ID)
+        public int GetFavoriteValue(int sweetsID)
         {
             // FavoriteList is indexed by ID - 100000, e.g. ID 100003 reads index 3. An ID below
             // 100000 or past the list's end throws ArgumentOutOfRangeException.
-            int sub = ID - 100000;
+            int sub = sweetsID - 100000;
             return FavoriteList[sub];
         }
     }
