@@ -73,10 +73,9 @@ public class CreatureMasterData : ScriptableObject {
         /// </summary>
         public int GetFavoriteValue(int sweetsID)
         {
-            // FavoriteList is indexed by ID - 100000, e.g. ID 100003 reads index 3. An ID below
+            // FavoriteList is indexed by sweetsID - 100000, e.g. sweets ID 100003 reads index 3. One below
             // 100000 or past the list's end throws ArgumentOutOfRangeException.
-            int sub = sweetsID - 100000;
-            return FavoriteList[sub];
+            return FavoriteList[sweetsID - 100000];
         }
     }
 
