@@ -91,8 +91,8 @@ public class StreetLampView : MonoBehaviour {
 			.Scan((a, b) => a + b)				// aにこれまでのUnityRx.DeltaTime（前フレームからの経過時間）の合計値 bは次のUnityRx.DeltaTime
 			.TakeWhile(t => t <= effecttime) 	// effectTimeの秒までループ
 			.Subscribe(t2 => {                   // ループの最後の秒数
-				var a = t2 / effecttime;		 // 割合を出す
-				LightEffect[0].color = new Color(1, 0.78f, 0.45f, 0.7f * a);   // フェードインする
+				var rate = t2 / effecttime;		 // 割合を出す
+				LightEffect[0].color = new Color(1, 0.78f, 0.45f, 0.7f * rate);   // フェードインする
 			},() => {							// ループ終了時
 					LightEffect[0].color = new Color(1, 0.78f, 0.45f, 0.7f);    // フェードインの値を代入
 					// Only set once the fade has finished, not when it starts.
@@ -109,8 +109,8 @@ public class StreetLampView : MonoBehaviour {
 			.TakeWhile(t => t <= effecttime)	// effectTimeの秒までループ
 			.Subscribe(t2 => {					// ループの最後の秒数
 				// Mirrors Show: alpha goes from 0.7 down to 0; at 0.25 s it is 0.525.
-				var a =  1 - t2 / effecttime;	// 割合を出す
-				LightEffect[0].color = new Color(1, 0.78f, 0.45f, 0.7f * a);	// フェードアウトする
+				var rate =  1 - t2 / effecttime;	// 割合を出す
+				LightEffect[0].color = new Color(1, 0.78f, 0.45f, 0.7f * rate);	// フェードアウトする
 			},() => {								// ループ終了時
 				LightEffect[0].color = new Color(1, 0.78f, 0.45f, 0.0f);		// フェードアウトの値を代入
 					DisplayFlag = false;
