@@ -39,8 +39,8 @@ public class GameClearWindow : MonoBehaviour
             .TakeWhile(t => t <= effecttime)
             .Subscribe(t2 =>
             {
-                float a = t2 / effecttime;
-                text.color = new Color(1, 1, 1, a);
+                float alpha = t2 / effecttime;
+                text.color = new Color(1, 1, 1, alpha);
             },
             () =>
             {
@@ -98,8 +98,8 @@ public class GameClearWindow : MonoBehaviour
             .TakeWhile(t => t <= effecttime)
             .Subscribe(t2 =>
             {
-                float a = 1 - (t2 / effecttime);
-                text.color = new Color(1, 1, 1, a);
+                float alpha = 1 - (t2 / effecttime);
+                text.color = new Color(1, 1, 1, alpha);
             },
             () =>
             {
