@@ -116,17 +116,17 @@ public class UI_CookCommand : MonoBehaviour
             }
             else
             {
-                bool f = true;
+                bool isHave = true;
                 for( int j=0;j< param.UseNutList.Count;++j)
                 {
                     if( data.NutList[j]< param.UseNutList[j] * n )
                     {
-                        f = false;
+                        isHave = false;
                         break;
                     }
                 }
 
-                ButtonList[i].interactable = f;
+                ButtonList[i].interactable = isHave;
             }
         }
     }
