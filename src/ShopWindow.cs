@@ -298,10 +298,10 @@ public class ShopWindow : MonoBehaviour {
     }
     
     private void ChangeTextState() {
-        var value = Wrap_ItemManager.Instance.CheckMoney();
+        var isBuy = Wrap_ItemManager.Instance.CheckMoney();
         // A dark grey label when the item is affordable, red when it is not.
-        buyText.color = value ? new Color(50 / 255f, 50 / 255f, 50 / 255f, 255 / 255f) : new Color(0.7f, 0, 0, 255 / 255f);
-        notBuyImage.gameObject.SetActive(!value);
+        buyText.color = isBuy ? new Color(50 / 255f, 50 / 255f, 50 / 255f, 255 / 255f) : new Color(0.7f, 0, 0, 255 / 255f);
+        notBuyImage.gameObject.SetActive(!isBuy);
     }
     
     public void Button_Left_OnClick() {
