@@ -46,9 +46,9 @@ public class UI_Item : MonoBehaviour
 
         // This only ever disables the button, once the item is owned; nothing here turns it back
         // on.
-        var flag = Button.interactable & data.ContainsItem(param.ID) == false;
+        var isBuy = Button.interactable & data.ContainsItem(param.ID) == false;
 
-        if( !flag )
+        if( !isBuy )
         {
             Button.interactable = data.ContainsItem(param.ID) == false;
         }
