@@ -12,10 +12,10 @@ public class UI_MoneyText : MonoBehaviour {
 		// Money is shown padded to four digits, so 42 shows as 0042.
 		this.gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.Money).Subscribe(x => {
 			// 数値取得.
-			int data = SingletonMonoBehaviour<TestGameController>.Instance.Data.Money;
+			int money = SingletonMonoBehaviour<TestGameController>.Instance.Data.Money;
 
 			// 数値をテキストに代入.
-			this.Money.text = string.Format("{0:0000}", data);
+			this.Money.text = string.Format("{0:0000}", money);
 		}).AddTo(this.gameObject);
 	}
 }
