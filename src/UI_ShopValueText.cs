@@ -12,10 +12,10 @@ public class UI_ShopValueText : MonoBehaviour {
 		// The shop rating is padded to four digits, so 85 shows as 0085.
 		this.gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.ShopValue).Subscribe(x => {
 			// 数値取得.
-			int data = SingletonMonoBehaviour<TestGameController>.Instance.Data.ShopValue;
+			int num = SingletonMonoBehaviour<TestGameController>.Instance.Data.ShopValue;
 
 			// 数値をテキストに代入.
-			this.ShopValue.text = string.Format("{0:0000}", data);
+			this.ShopValue.text = string.Format("{0:0000}", num);
 		}).AddTo(this.gameObject);
 	}
 }
