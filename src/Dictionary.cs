@@ -25,17 +25,17 @@ public class Dictionary : ScriptableObject
             {
                 foreach(var param in list)
                 {
-                    var language = string.Empty;
+                    var value = string.Empty;
                     switch(LanguageInfo.Language.Type)
                     {
-                        case LanguageType.Japanese: language = param.value1; break;
-                        case LanguageType.English: language = param.value2; break;
-                        case LanguageType.Chinese1: language = param.value3; break;
-                        case LanguageType.Chinese2: language = param.value4; break;
+                        case LanguageType.Japanese: value = param.value1; break;
+                        case LanguageType.English: value = param.value2; break;
+                        case LanguageType.Chinese1: value = param.value3; break;
+                        case LanguageType.Chinese2: value = param.value4; break;
                     }
 
                     // A key on two rows takes the later row's text.
-                    Dictionary[param.key] = language;
+                    Dictionary[param.key] = value;
                 }
             }
 
@@ -51,16 +51,16 @@ public class Dictionary : ScriptableObject
             {
                 foreach(var param in list)
                 {
-                    var language = string.Empty;
+                    var value = string.Empty;
                     switch(LanguageInfo.Language.Type)
                     {
-                        case LanguageType.Japanese: language = param.value1; break;
-                        case LanguageType.English: language = param.value2; break;
-                        case LanguageType.Chinese1: language = param.value3; break;
-                        case LanguageType.Chinese2: language = param.value4; break;
+                        case LanguageType.Japanese: value = param.value1; break;
+                        case LanguageType.English: value = param.value2; break;
+                        case LanguageType.Chinese1: value = param.value3; break;
+                        case LanguageType.Chinese2: value = param.value4; break;
                     }
 
-                    Dictionary[param.key] = language;
+                    Dictionary[param.key] = value;
                 }
             }
             // A missing key yields the literal text "NULL" rather than an exception, so gaps show

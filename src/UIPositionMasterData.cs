@@ -26,17 +26,17 @@ public class UIPositionMasterData : ScriptableObject
                 foreach(var param in list)
                 {
                     // An unmatched language type leaves 0 stored.
-                    var language = 0f;
+                    var value = 0f;
                     switch(LanguageInfo.Language.Type)
                     {
-                        case LanguageType.Japanese: language = param.value1; break;
-                        case LanguageType.English: language = param.value2; break;
-                        case LanguageType.Chinese1: language = param.value3; break;
-                        case LanguageType.Chinese2: language = param.value4; break;
+                        case LanguageType.Japanese: value = param.value1; break;
+                        case LanguageType.English: value = param.value2; break;
+                        case LanguageType.Chinese1: value = param.value3; break;
+                        case LanguageType.Chinese2: value = param.value4; break;
                     }
 
                     // Duplicate IDs make Add throw midway through the build.
-                    Dictionary.Add(param.id,language);
+                    Dictionary.Add(param.id,value);
                 }
             }
             // A missing ID gives 0, which cannot be told apart from a stored zero.
