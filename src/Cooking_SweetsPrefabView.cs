@@ -39,7 +39,7 @@ public class Cooking_SweetsPrefabView : MonoBehaviour
     public void ShowSweetsObject()
     {
         // The list is copied to an array because iTween's path option takes a Vector3 array.
-        Vector3[] movepath = movePosList1.ConvertAll(data => { return data; }).ToArray();
+        Vector3[] movepath = movePosList1.ToArray();
         // The move takes 0.65 seconds in local space while the fade-in starts 0.1 seconds later
         // and lasts 0.4 seconds, so the sprite is fully visible by 0.5 seconds, before the move
         // ends.
