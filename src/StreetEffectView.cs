@@ -87,12 +87,12 @@ public class StreetEffectView : MonoBehaviour {
         // Weather 3 pushes the leaves at a steady -5 force; other weather lets them drift between
         // -1.5 and 1.5.
         if (weather == 3){
-            ParticleSystem.ForceOverLifetimeModule velo = ReafParticle.forceOverLifetime;
-            velo.x = new ParticleSystem.MinMaxCurve(-5, -5);
+            ParticleSystem.ForceOverLifetimeModule force = ReafParticle.forceOverLifetime;
+            force.x = new ParticleSystem.MinMaxCurve(-5, -5);
         }
         else{
-            ParticleSystem.ForceOverLifetimeModule velo = ReafParticle.forceOverLifetime;
-            velo.x = new ParticleSystem.MinMaxCurve(-1.5f, 1.5f);
+            ParticleSystem.ForceOverLifetimeModule force = ReafParticle.forceOverLifetime;
+            force.x = new ParticleSystem.MinMaxCurve(-1.5f, 1.5f);
         }
 
         ParticleSystem.MainModule main = ReafParticle.main;
@@ -122,13 +122,13 @@ public class StreetEffectView : MonoBehaviour {
 
         if (weather == 3)
         {
-            ParticleSystem.ForceOverLifetimeModule velo = ReafParticle.forceOverLifetime;
-            velo.x = new ParticleSystem.MinMaxCurve(-5, -5);
+            ParticleSystem.ForceOverLifetimeModule force = ReafParticle.forceOverLifetime;
+            force.x = new ParticleSystem.MinMaxCurve(-5, -5);
         }
         else
         {
-            ParticleSystem.ForceOverLifetimeModule velo = ReafParticle.forceOverLifetime;
-            velo.x = new ParticleSystem.MinMaxCurve(-1.5f, 1.5f);
+            ParticleSystem.ForceOverLifetimeModule force = ReafParticle.forceOverLifetime;
+            force.x = new ParticleSystem.MinMaxCurve(-1.5f, 1.5f);
         }
 
         ParticleSystem.MainModule main = ReafParticle.main;
