@@ -78,12 +78,12 @@ public class UI_SelectCook : MonoBehaviour {
 		CookingMasterData.Param cookingData = TestMasterData.CookingMasterDataList[index];
 
 		// 起動可能かのフラグ
-		bool flg = true;	
+		bool canMake = true;	
 
 		// クッキング発生率ゼロの場合.
 		if (SingletonMonoBehaviour<TestGameController>.Instance.Data.GetCookingRate(cookingData) <= 0f) {
 			// クッキング不可.
-			flg = false;
+			canMake = false;
 
 			// ?は出さない.
 			questionText.gameObject.SetActive(false);
@@ -92,26 +92,26 @@ public class UI_SelectCook : MonoBehaviour {
 		} else {
 			// クッキング前提条件が存在しない場合.
 			if (cookingData.TriggerID < 0) {
-				flg = true;
+				canMake = true;
 			} else {
 				// クッキングデータのインデックスを取得.
 				int _index = TestMasterData.CookingMasterDataList.FindIndex(x => x.ID == cookingData.TriggerID);
 				// クッキングカウント.
-				flg = SingletonMonoBehaviour<TestGameController>.Instance.Data.CookCountList[_index] >= cookingData.TriggerCount;
+				canMake = SingletonMonoBehaviour<TestGameController>.Instance.Data.CookCountList[_index] >= cookingData.TriggerCount;
 			}
 
 			// 起動可能かどうかで?の表示非表示を設定.
-			questionText.gameObject.SetActive(!flg);
+			questionText.gameObject.SetActive(!canMake);
 
 			this.IsShow = true;
 		}
 
 		// 起動可能かどうかを代入.
-		CanMake = flg;
+		CanMake = canMake;
 
 		// イメージとボタンのフラグ変更.
-		this.image.enabled = flg;
-		this.button.enabled = flg;
+		this.image.enabled = canMake;
+		this.button.enabled = canMake;
 	}
 
 	// 素材が足りているかチェック.
