@@ -120,25 +120,25 @@ public class UI_SelectCook : MonoBehaviour {
 		CookingMasterData.Param cookingData = TestMasterData.CookingMasterDataList[index];
 
 		// 素材が足りているかのフラグ.
-		bool flg = true;
+		bool isHave = true;
 
 		// UseNutList and NutList are matched by position, one entry per nut type.
 		for (int i = 0; i < cookingData.UseNutList.Count; i++) {
 			// ナッツが足りているかのフラグ.
-			bool flgMaterial = cookingData.UseNutList[i] > SingletonMonoBehaviour<TestGameController>.Instance.Data.NutList[i]
+			bool isShort = cookingData.UseNutList[i] > SingletonMonoBehaviour<TestGameController>.Instance.Data.NutList[i]
 							|| cookingData.UseNutList[i] > SingletonMonoBehaviour<TestGameController>.Instance.Data.NutList[i];
 
 			// ナッツが足りていない場合.
-			if (flgMaterial) {
+			if (isShort) {
 				// 素材が足りていないか.
-				flg = false;
+				isHave = false;
 
 				break;
 			}
 		}
 
 		// 素材が足りていない場合.
-		this.image.color = flg ?
+		this.image.color = isHave ?
 			new Color(1f, 1f, 1f, 1f) :
 			new Color(0.463f, 0.463f, 0.463f, 1f);
 	}
