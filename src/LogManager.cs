@@ -98,15 +98,15 @@ public class LogManager : SingletonMonoBehaviour<LogManager>
             var s = obj.GetComponent<SwitchingText>();
             // 辞書形式を使用しない。
             s.UseDictionary = false;
-            string temp = td.LogList[i];
+            string log = td.LogList[i];
             // Lines carrying the request mark have it removed and are shown in the request colour,
             // matching AddLogLine with isRequest.
-            if (temp.Contains(td.RequestMark))
+            if (log.Contains(td.RequestMark))
             {
-                temp = temp.Replace(td.RequestMark, string.Empty);
+                log = log.Replace(td.RequestMark, string.Empty);
                 s.color = new Color(0.25f, 0.28f, 0.8f);
             }
-            s.text = temp;
+            s.text = log;
             s.transform.SetParent(logParent, false);
             // Each entry becomes the first child, so the newest log sits at the top.
             s.transform.SetAsFirstSibling();
