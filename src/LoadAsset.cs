@@ -29,14 +29,14 @@ public static class LoadAsset
 		// 取得したファイルから、オブジェクトを取得する
 		var request = assetbundle.LoadAssetAsync<GameObject>(aesFileName);
 		yield return request;
-		var temp = assetbundle.LoadAsset<GameObject>(filename);
+		var prefab = assetbundle.LoadAsset<GameObject>(filename);
 
 		// アセットバンドルのアンロード
 		assetbundle.Unload(false);
 
 		if (onFinished != null)
 		{
-			onFinished(temp);
+			onFinished(prefab);
 		}
 	}
 
@@ -53,12 +53,12 @@ public static class LoadAsset
 		// 取得したファイルから、オブジェクトを取得する
 		var request = assetbundle.LoadAssetAsync<T>(aesFileName);
 		yield return request;
-		var temp = assetbundle.LoadAsset(filename);
+		var asset = assetbundle.LoadAsset(filename);
 
-		var type = temp.GetType();
+		var type = asset.GetType();
 		if (type == typeof(GameObject))
 		{
-			var convertValue = ((GameObject)temp).GetComponent<T>();
+			var convertValue = ((GameObject)asset).GetComponent<T>();
 			// アセットバンドルのアンロード
 			assetbundle.Unload(false);
 			if (callback != null)
@@ -68,7 +68,7 @@ public static class LoadAsset
 		}
 		else
 		{
-			var convertValue = (T)(object)temp;
+			var convertValue = (T)(object)asset;
 			// アセットバンドルのアンロード
 			assetbundle.Unload(false);
 			if (callback != null)
