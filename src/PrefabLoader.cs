@@ -50,20 +50,20 @@ public class PrefabLoader : MonoBehaviour
 	/// </summary>
 	public void LoadPrefab(Transform parent, string path, string filename, Action onEnded = null, Action<GameObject> onLoadEnded = null)
 	{
-		Action<GameObject> addOrganizeTask = temp =>
+		Action<GameObject> addOrganizeTask = prefab =>
 		{
 			if (!ObjectDictionary.ContainsKey(path + filename))
 			{
-				ObjectDictionary.Add(path + filename, temp);
+				ObjectDictionary.Add(path + filename, prefab);
 			}
-			var prefab = Instantiate(temp);
+			var copy = Instantiate(prefab);
 			if (parent != null)
 			{
-				prefab.transform.SetParent(parent, false);
+				copy.transform.SetParent(parent, false);
 			}
 			if (onLoadEnded != null)
 			{
-				onLoadEnded(prefab);
+				onLoadEnded(copy);
 			}
 			if (onEnded != null)
 			{
@@ -98,11 +98,11 @@ public class PrefabLoader : MonoBehaviour
 	/// <param name="onEnded"></param>
 	public void CachePrefab(string path, string filename, Action onEnded)
 	{
-		Action<GameObject> addOrganizeTask = temp =>
+		Action<GameObject> addOrganizeTask = prefab =>
 		{
 			if (!ObjectDictionary.ContainsKey(path + filename))
 			{
-				ObjectDictionary.Add(path + filename, temp);
+				ObjectDictionary.Add(path + filename, prefab);
 			}
 			if (onEnded != null)
 			{
