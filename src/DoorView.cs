@@ -90,20 +90,20 @@ public class DoorView : MonoBehaviour
         var doors = FindObjectsOfType<DoorView>();
 
         //取得した数だけループ
-        foreach (var i in doors)
+        foreach (var candidate in doors)
         {
             //ドアが自身以外の場合処理
-            if (i.gameObject != gameObject)
+            if (candidate.gameObject != gameObject)
             {
                 //コンポーネントを取得
-                var door = i.GetComponent<DoorView>();
+                var door = candidate.GetComponent<DoorView>();
                 if (door != null)
                 {
                     //結び付ける数字が指定した数と同じ場合処理
                     if (door.MoveLinkNumber == MoveLinkNumber)
                     {
                         //自分からリンクしているドアを指定したドアにする
-                        LinkDoor = i;
+                        LinkDoor = candidate;
                         //ポイントも指定したドアの場所にする
                         MovePoint.transform.position = door.LinkObject.transform.position;
                         return;
