@@ -131,8 +131,8 @@ public class PatissierRigView : MonoBehaviour {
             // The busy flag is cleared when the prefab has finished loading, not when its
             // animation ends. The instance destroys itself once its AnimationChecker reports that
             // it has finished.
-            Action<GameObject> completeEvent = (gameObject) => {
-                gameObject.GetComponent<AnimationChecker>().FinishedAction = () => {Destroy(gameObject);};
+            Action<GameObject> completeEvent = (effectObject) => {
+                effectObject.GetComponent<AnimationChecker>().FinishedAction = () => {Destroy(effectObject);};
                 nowEffect = false;
             };
 
@@ -295,13 +295,13 @@ public class PatissierRigView : MonoBehaviour {
         this.headRender.sprite = AddMasterData.GetFaceSprite("FaceJoy");
 
         // エフェクト画像を流す
-        Action<GameObject> completeEvent = (gameObject) => {
+        Action<GameObject> completeEvent = (effectObject) => {
             // The flag is only cleared from this handler, so if the joy prefab never reports that
             // it has finished, health faces stay blocked.
-            gameObject.GetComponent<AnimationChecker>().FinishedAction = () => {
+            effectObject.GetComponent<AnimationChecker>().FinishedAction = () => {
                 SingletonMonoBehaviour<PatissierManager>.Instance.NowLevelUp = false;
                 ChangeFace();
-                Destroy(gameObject);
+                Destroy(effectObject);
             };
         };
         PrefabLoader.Instance.LoadPrefab(effect, "_game/prefab/faceeffect/", "joy", null, completeEvent);
