@@ -38,9 +38,9 @@ public class AlignTest : MonoBehaviour {
     // Each click adds 1000 texts with random heights from 0 to 499, so the numbers keep counting
     // on from earlier clicks.
     for (int n = 0; n < 1000; n++) {
-      GameObject gameObject = new GameObject("Text" + (count + 1));
-      gameObject.transform.parent = content;
-      Text text = gameObject.AddComponent<Text>();
+      GameObject textObject = new GameObject("Text" + (count + 1));
+      textObject.transform.parent = content;
+      Text text = textObject.AddComponent<Text>();
       text.font = Resources.GetBuiltinResource(typeof(Font), "Arial.ttf") as Font;
       text.text = "テスト" + (count + 1);
       text.resizeTextForBestFit = isBestFit;
