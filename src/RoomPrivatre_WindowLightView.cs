@@ -27,7 +27,7 @@ public class RoomPrivatre_WindowLightView : WindowLightView
             })
         ));
         iTween.RotateTo(rightMask,
-        iTween.Hash("z", 40f,
+        iTween.Hash("z", angle,
             "time", 2f,
             "easetype", iTween.EaseType.linear,
             "islocal", true
@@ -49,7 +49,7 @@ public class RoomPrivatre_WindowLightView : WindowLightView
             "oncomplete", (System.Action<object>)((object newVal) =>
             {
                 iTween.RotateTo(rightMask,
-                        iTween.Hash("z", 40f,
+                        iTween.Hash("z", angle,
                         "time", 1f,
                         "easetype", iTween.EaseType.linear,
                         "islocal", true));
@@ -171,7 +171,7 @@ public class RoomPrivatre_WindowLightView : WindowLightView
                     iTween.RotateTo(
                         leftMask,
                         iTween.Hash(
-                            "z", -40f,
+                            "z", -angle,
                         "time", 1f,
                         "easetype", iTween.EaseType.linear,
                         "islocal", true
@@ -202,7 +202,7 @@ public class RoomPrivatre_WindowLightView : WindowLightView
             })
         ));
         iTween.RotateTo(leftMask,
-        iTween.Hash("z", -40f,
+        iTween.Hash("z", -angle,
             "time", 2f,
             "easetype", iTween.EaseType.linear,
             "islocal", true
