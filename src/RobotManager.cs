@@ -302,11 +302,11 @@ public class RobotManager : SingletonMonoBehaviour<RobotManager> {
         task.Add(ended => {
             float len = Mathf.Abs(this.transform.localPosition.x - moveXPos);
             // Duration grows with distance. For example, 3 units take 3×0.333+0.428 ≈ 1.43s.
-            float moveSpeed = len * 0.333f + 0.428f;
+            float moveTime = len * 0.333f + 0.428f;
 
             iTween.MoveTo(this.gameObject, iTween.Hash(
                     "x", moveXPos,
-                    "time", moveSpeed,
+                    "time", moveTime,
                     "easetype", iTween.EaseType.linear,
                     "oncompletetarget", this.gameObject,
                     "oncomplete", (Action<object>)(newVal => {
