@@ -95,9 +95,9 @@ public class UI_SelectCook : MonoBehaviour {
 				canMake = true;
 			} else {
 				// クッキングデータのインデックスを取得.
-				int _index = TestMasterData.CookingMasterDataList.FindIndex(x => x.ID == cookingData.TriggerID);
+				int triggerItemIndex = TestMasterData.CookingMasterDataList.FindIndex(x => x.ID == cookingData.TriggerID);
 				// クッキングカウント.
-				canMake = SingletonMonoBehaviour<TestGameController>.Instance.Data.CookCountList[_index] >= cookingData.TriggerCount;
+				canMake = SingletonMonoBehaviour<TestGameController>.Instance.Data.CookCountList[triggerItemIndex] >= cookingData.TriggerCount;
 			}
 
 			// 起動可能かどうかで?の表示非表示を設定.
