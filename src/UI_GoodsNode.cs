@@ -52,19 +52,19 @@ public class UI_GoodsNode : MonoBehaviour {
 		}
 
 		// 商品データ取得.
-		SweetsData _data = data.GoodsList[this.index];
+		SweetsData goods = data.GoodsList[this.index];
 
 		// コインボタン有効化.
-		this.Button.gameObject.SetActive(_data.ID == TestGameData.COIN_ID);
+		this.Button.gameObject.SetActive(goods.ID == TestGameData.COIN_ID);
 
 		// テキスト値変更.
-		if (this.currentPrice != _data.Price) {
-			this.Text.text = string.Empty + _data.Price;
-			this.currentPrice = _data.Price;
+		if (this.currentPrice != goods.Price) {
+			this.Text.text = string.Empty + goods.Price;
+			this.currentPrice = goods.Price;
 		}
 
 		// 子供にアイテムがなかったら.
-		if (_data.ID > 0 && this.Cell.GetItem() == null) {
+		if (goods.ID > 0 && this.Cell.GetItem() == null) {
 			// アイテム生成.
 			SweetsObject item = SingletonMonoBehaviour<Wrap_BagManager>.Instance.CreateSweetsItem();
 
@@ -98,7 +98,7 @@ public class UI_GoodsNode : MonoBehaviour {
 				});
 			} 
 			#endregion
-		} else if (_data.ID <= 0 && this.Cell.GetItem() != null) {
+		} else if (goods.ID <= 0 && this.Cell.GetItem() != null) {
 			// セルのアイテム削除.
 			this.Cell.RemoveItem();
 		}
