@@ -256,12 +256,12 @@ public class CookingEffectManager : SingletonMonoBehaviour<CookingEffectManager>
         // The view is given the list so its fade and ListReset act on exactly these objects.
         LinkKitchenWare();
     }
-    private void CreateKitchenWarePrefab(int num)
+    private void CreateKitchenWarePrefab(int cookwareType)
     {
         GameObject obj = Instantiate(WarePrefab);
         obj.transform.SetParent(WareParent.transform, false);
 
-        obj.GetComponent<SpriteRenderer>().sprite = AddMasterData.GetCookwareSprite(num);
+        obj.GetComponent<SpriteRenderer>().sprite = AddMasterData.GetCookwareSprite(cookwareType);
 
         WarePrefabList.Add(obj);
         obj.SetActive(true);
@@ -310,12 +310,12 @@ public class CookingEffectManager : SingletonMonoBehaviour<CookingEffectManager>
         }
     }
 
-    private void CreateNutsPrefab(int num)
+    private void CreateNutsPrefab(int nutType)
     {
         GameObject obj = Instantiate(nutsPrefab);
         obj.transform.SetParent(nutsParent.transform, false);
 
-        obj.GetComponent<NutsPrefabView>().SetSprite(AddMasterData.GetNutSprite(num));
+        obj.GetComponent<NutsPrefabView>().SetSprite(AddMasterData.GetNutSprite(nutType));
 
         NutsPrefabList.Add(obj);
         obj.SetActive(true);
