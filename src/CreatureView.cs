@@ -1279,10 +1279,10 @@ public class CreatureView : MonoBehaviour,IDropHandler
         });
         singleTask.Add(ended =>
         {
-            float num = Mathf.Abs(this.transform.localPosition.x - moveXPos);
+            float distance = Mathf.Abs(this.transform.localPosition.x - moveXPos);
             iTween.MoveTo(this.gameObject, iTween.Hash(
             "x", moveXPos,
-            "time", num * 0.333f + 0.428f,
+            "time", distance * 0.333f + 0.428f,
             "easetype", iTween.EaseType.linear,
             "oncompletetarget", this.gameObject,
             "oncomplete", (System.Action<object>)(newVal =>
