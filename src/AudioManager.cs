@@ -394,16 +394,16 @@ public class AudioManager : SingletonMonoBehaviour<AudioManager>
 	/// </summary>
 	public void LoadAudio(string path, string filename, Action onEnded, Action<AudioClip> callback = null)
 	{
-		Action<AudioClip> done = (temp) => {
+		Action<AudioClip> done = (loadedClip) => {
 			// A null clip from a failed load is still stored, so the next lookup misses again and
 			// reloads.
 			if(!AudioDictionary.ContainsKey(path + filename))
 			{
-				AudioDictionary.Add(path + filename, temp);
+				AudioDictionary.Add(path + filename, loadedClip);
 			}
 			if(callback != null)
 			{
-				callback(temp);
+				callback(loadedClip);
 			}
 			if(onEnded != null)
 			{
