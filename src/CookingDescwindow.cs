@@ -115,15 +115,15 @@ public class CookingDescWindow : MonoBehaviour
 
   private void ControllerAction()
   {
-    GameObject f = SingletonMonoBehaviour<UIManager>.Instance.GetForemostObj();
+    GameObject foreMostObj = SingletonMonoBehaviour<UIManager>.Instance.GetForemostObj();
     if (SingletonMonoBehaviour<AdventureManager>.Instance.IsTutorial)
     {
       // In the tutorial the tutorial panel may be foremost and input still counts.
-      if (viewTop.activeSelf == false || (f != viewTop && f != exceptionViewTop)) { return; }
+      if (viewTop.activeSelf == false || (foreMostObj != viewTop && foreMostObj != exceptionViewTop)) { return; }
     }
     else
     {
-      if (viewTop.activeSelf == false || f != viewTop) { return; }
+      if (viewTop.activeSelf == false || foreMostObj != viewTop) { return; }
     }
 
     if (InputManager.OkButton())
