@@ -38,9 +38,9 @@ public class UI_SearchCommand : MonoBehaviour
         gameObject.ObserveEveryValueChanged(_ => SingletonMonoBehaviour<TestGameController>.Instance.Data.SearchLevelList[Index])
             .Subscribe(x =>
             {
-                int num = (int)SingletonMonoBehaviour<TestGameController>.Instance.Data.SearchLevelList[Index];
+                int level = (int)SingletonMonoBehaviour<TestGameController>.Instance.Data.SearchLevelList[Index];
                 // Levels are stored from zero, so a stored 0 shows as "Lv.1".
-                Lv.text = "Lv." + (num + 1);
+                Lv.text = "Lv." + (level + 1);
             })
             .AddTo(gameObject);
 
