@@ -133,8 +133,8 @@ public class OperationView : MonoBehaviour {
 
   private void SetTextPosition(bool isLeft) {
     // If the text holds a child Image, the position is left alone, including inactive children.
-    Image image = text.GetComponentInChildren<Image>(true);
-    if (image != null) {
+    Image childImage = text.GetComponentInChildren<Image>(true);
+    if (childImage != null) {
       return;
     }
     Vector3 position = text.transform.localPosition;
