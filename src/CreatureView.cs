@@ -444,10 +444,10 @@ public class CreatureView : MonoBehaviour,IDropHandler
 					splitAnimator.SetTrigger("Walk");
 					isMove = true;
 				}
-				var num = (targetDoor.transform.position.x - this.gameObject.transform.position.x);
+				var doorOffsetX = (targetDoor.transform.position.x - this.gameObject.transform.position.x);
 
-				direction = num > 0 ? Vector3.right : Vector3.left;
-				this.transform.localScale = num > 0 ? new Vector3(-0.7f, 0.7f, 1f) : new Vector3(0.7f, 0.7f, 1f);
+				direction = doorOffsetX > 0 ? Vector3.right : Vector3.left;
+				this.transform.localScale = doorOffsetX > 0 ? new Vector3(-0.7f, 0.7f, 1f) : new Vector3(0.7f, 0.7f, 1f);
 			}
 		}
 
