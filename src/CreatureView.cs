@@ -942,8 +942,8 @@ public class CreatureView : MonoBehaviour,IDropHandler
 		// With no matching open door the creature keeps wandering instead of moving rooms.
 		if (Possibles.Count > 0)
 		{
-			var num = Random.Range(0, Possibles.Count);
-			targetDoor = Possibles[num].gameObject;
+			var doorIndex = Random.Range(0, Possibles.Count);
+			targetDoor = Possibles[doorIndex].gameObject;
 			Possibles.Clear();
 		}
 		else
