@@ -197,8 +197,8 @@ public class CreatureView : MonoBehaviour,IDropHandler
 			// mirrored to its facing.
 			item.gameObject.SetActive(this.CreatureData.EventID>0&&isTarget);
 			var scale = item.transform.localScale;
-			var num = Mathf.Abs(item.transform.localScale.x);
-			scale.x = this.transform.localScale.x < 0 ? (num * -1):num;
+			var scaleX = Mathf.Abs(item.transform.localScale.x);
+			scale.x = this.transform.localScale.x < 0 ? (scaleX * -1):scaleX;
 			item.transform.localScale = scale;
 		}
 	}
@@ -1314,8 +1314,8 @@ public class CreatureView : MonoBehaviour,IDropHandler
 					foreach (var item in buttonContentList)
 					{
 						var scale = item.transform.localScale;
-						var num = Mathf.Abs(item.transform.localScale.x);
-						scale.x = this.transform.localScale.x < 0 ? (num * -1) : num;
+						var scaleX = Mathf.Abs(item.transform.localScale.x);
+						scale.x = this.transform.localScale.x < 0 ? (scaleX * -1) : scaleX;
 						item.transform.localScale = scale;
 						item.ShowHide(false);
 					}
@@ -1353,8 +1353,8 @@ public class CreatureView : MonoBehaviour,IDropHandler
 			foreach (var item in buttonContentList)
 			{
 				var scale = item.transform.localScale;
-				var num = Mathf.Abs(item.transform.localScale.x);
-				scale.x = this.transform.localScale.x < 0 ? (num * -1) : num;
+				var scaleX = Mathf.Abs(item.transform.localScale.x);
+				scale.x = this.transform.localScale.x < 0 ? (scaleX * -1) : scaleX;
 				item.transform.localScale = scale;
 				item.ShowHide(isTarget);
 			}
