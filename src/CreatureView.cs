@@ -197,8 +197,8 @@ public class CreatureView : MonoBehaviour,IDropHandler
 			// mirrored to its facing.
 			item.gameObject.SetActive(this.CreatureData.EventID>0&&isTarget);
 			var scale = item.transform.localScale;
-			var num = Mathf.Abs(item.transform.localScale.x);
-			scale.x = this.transform.localScale.x < 0 ? (num * -1):num;
+			var scaleX = Mathf.Abs(item.transform.localScale.x);
+			scale.x = this.transform.localScale.x < 0 ? (scaleX * -1):scaleX;
 			item.transform.localScale = scale;
 		}
 	}
@@ -444,10 +444,10 @@ public class CreatureView : MonoBehaviour,IDropHandler
 					splitAnimator.SetTrigger("Walk");
 					isMove = true;
 				}
-				var num = (targetDoor.transform.position.x - this.gameObject.transform.position.x);
+				var doorOffsetX = (targetDoor.transform.position.x - this.gameObject.transform.position.x);
 
-				direction = num > 0 ? Vector3.right : Vector3.left;
-				this.transform.localScale = num > 0 ? new Vector3(-0.7f, 0.7f, 1f) : new Vector3(0.7f, 0.7f, 1f);
+				direction = doorOffsetX > 0 ? Vector3.right : Vector3.left;
+				this.transform.localScale = doorOffsetX > 0 ? new Vector3(-0.7f, 0.7f, 1f) : new Vector3(0.7f, 0.7f, 1f);
 			}
 		}
 
@@ -942,8 +942,8 @@ public class CreatureView : MonoBehaviour,IDropHandler
 		// With no matching open door the creature keeps wandering instead of moving rooms.
 		if (Possibles.Count > 0)
 		{
-			var num = Random.Range(0, Possibles.Count);
-			targetDoor = Possibles[num].gameObject;
+			var doorIndex = Random.Range(0, Possibles.Count);
+			targetDoor = Possibles[doorIndex].gameObject;
 			Possibles.Clear();
 		}
 		else
@@ -1314,8 +1314,8 @@ public class CreatureView : MonoBehaviour,IDropHandler
 					foreach (var item in buttonContentList)
 					{
 						var scale = item.transform.localScale;
-						var num = Mathf.Abs(item.transform.localScale.x);
-						scale.x = this.transform.localScale.x < 0 ? (num * -1) : num;
+						var scaleX = Mathf.Abs(item.transform.localScale.x);
+						scale.x = this.transform.localScale.x < 0 ? (scaleX * -1) : scaleX;
 						item.transform.localScale = scale;
 						item.ShowHide(false);
 					}
@@ -1353,8 +1353,8 @@ public class CreatureView : MonoBehaviour,IDropHandler
 			foreach (var item in buttonContentList)
 			{
 				var scale = item.transform.localScale;
-				var num = Mathf.Abs(item.transform.localScale.x);
-				scale.x = this.transform.localScale.x < 0 ? (num * -1) : num;
+				var scaleX = Mathf.Abs(item.transform.localScale.x);
+				scale.x = this.transform.localScale.x < 0 ? (scaleX * -1) : scaleX;
 				item.transform.localScale = scale;
 				item.ShowHide(isTarget);
 			}
