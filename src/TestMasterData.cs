@@ -527,14 +527,14 @@ public class TestGameData
     {
         float cookingRate = 0;
 
-        int val = CookingLv - cookingData.Level;
-        if (val >= 0)
+        int levelDiff = CookingLv - cookingData.Level;
+        if (levelDiff >= 0)
         {
-            cookingRate = 0.9f + val * 0.01f;
+            cookingRate = 0.9f + levelDiff * 0.01f;
         }
         else
         {
-            cookingRate = 0.9f + val * 0.03f;
+            cookingRate = 0.9f + levelDiff * 0.03f;
         }
 
         return Mathf.Clamp01(cookingRate);
